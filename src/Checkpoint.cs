@@ -1,0 +1,51 @@
+using UnityEngine;
+
+public class Checkpoint : MonoBehaviour {
+	
+	public AudioClip sound;
+	public GameObject torch;
+	public Torch torchComponent;
+	public Vector3 offset = new Vector3(0, 1.5f, 0);
+	private Color checkedPointColor = new Color(221f/255f,1,0.8711111f,1);
+	public float soundVolume = 0.9f;
+	
+	void Start()
+	{
+		if (torch)
+			torchComponent = torch.GetComponent<Torch>();
+	}
+
+	void OnCollisionEnter(Collision collision)
+	{
+		CollisionOrTriggerEntered(collision.collider);
+	}
+	
+	void OnTriggerEnter(Collider collider)
+	{
+		CollisionOrTriggerEntered(collider);
+	}
+	
+	void CollisionOrTriggerEntered (Collider otherCollider)
+	{
+		if (otherCollider.tag == "Player" || (otherCollider.transform.parent && otherCollider.transform.parent.tag == "Player"))
+		{
+			if (Game.Singleton.GetBall().GetCheckpointPosition() != transform.position + offset)
+			{
+				Texts.ShowTextAt(Loc.Str("checkpoint"), transform.position, 2f);
+				if (renderer)
+				{
+					renderer.material.color = checkedPointColor;
+				}
+				if (torchComponent)
+				{
+					torchComponent.SetGreen();
+				}
+				Game.Singleton.GetBall().SetCheckpoint(transform, offset);
+				if (sound)
+				{
+					AudioSource.PlayClipAtPoint(sound, transform.position + offset, soundVolume);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GateRollAnimationStart : MonoBehaviour {
+
+	private void StartRoll () {
+		animation.Play("gateroll");
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LevelStartComic : MonoBehaviour {
+	void Start () {
+		
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -67,11 +67,11 @@ public class AdjustmentUI : MonoBehaviour
             {
                 GUILayout.BeginHorizontal();
                 GUILayout.Label("Camera mode", GUILayout.Width(100));
-                // Each press steps cameraMode to the next enum value; at TopDownTilt or above it
+                // Each press steps cameraMode to the next enum value; at SlantAutomaticRotation or above it
                 // wraps back to TopDown.
                 if(GUILayout.Button(Game.Singleton.CurrentPlayer.cameraMode.ToString(), GUILayout.Width(100), GUILayout.Height(35)))
                 {
-                    if(Game.Singleton.CurrentPlayer.cameraMode < MainCamera.Mode.TopDownTilt)
+                    if(Game.Singleton.CurrentPlayer.cameraMode < MainCamera.Mode.SlantAutomaticRotation)
                     {
                         Game.Singleton.CurrentPlayer.cameraMode++;
                     }

@@ -12,7 +12,7 @@ public class AudioListenerPositionHandler : MonoBehaviour {
 	
 	void FixedUpdate () {
 		ball = Game.Singleton.GetBall();
-		if ((ball == null) || (Level.Current && Level.Current.state == Level.LevelState.INIT))
+		if ((ball == null) || (Level.Current && Level.Current.state == Level.State.LevelIntro))
 		{
 			myTransform.position = Camera.main.transform.position;
 		}

@@ -476,7 +476,7 @@ public class PauseMenu : MonoBehaviour
     {
         if (Level.Current != null)
         {
-            if (Level.Current.state == Level.State.GameOn || Level.Current.state == Level.State.GameCameraIntroMovement)
+            if (Level.Current.state == Level.State.GameOn || Level.Current.state == Level.State.LevelIntro)
             {
 
             if (Input.GetKeyDown(KeyCode.Escape))

@@ -41,8 +41,8 @@ public class PowerupInfoPopup : MonoBehaviour
 
 
     public void Show(
-        PowerupSystem.PowerupType type, PowerupGhost ghostPrefab,
-        Vector3 collectPosition)
+        PowerupSystem.PowerupType type, PowerupGhost ghostPrefab = null,
+        Vector3 collectPosition = default(Vector3))
     {
         this.ghostPrefab = ghostPrefab;
         this.collectPosition = collectPosition;

@@ -11,7 +11,7 @@ public class PowerupSystem : MonoBehaviour
         PUT_BigJump,
         PUT_ZeroGravity,
 
-        PUT_COUNT,
+        END,
     }
 
     public Transform fireballGraphic;

@@ -1,0 +1,322 @@
+// Stand-in of the Unity engine's legacy animation for this project, not the real engine:
+// clips are only names and lengths, played in game time and sampled lazily.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum WrapMode
+    {
+        Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8
+    }
+
+    public enum PlayMode
+    {
+        StopSameLayer = 0, StopAll = 4
+    }
+
+    public enum QueueMode
+    {
+        CompleteOthers = 0, PlayNow = 2
+    }
+
+    public struct Keyframe
+    {
+        public float time, value, inTangent, outTangent;
+
+        public Keyframe(float time, float value, float inTangent = 0f, float outTangent = 0f)
+        {
+            this.time = time;
+            this.value = value;
+            this.inTangent = inTangent;
+            this.outTangent = outTangent;
+        }
+    }
+
+    public class AnimationCurve
+    {
+        public Keyframe[] keys;
+
+        public AnimationCurve(params Keyframe[] keys)
+        {
+            this.keys = keys;
+        }
+
+        public float Evaluate(float t)
+        {
+            if (keys.Length == 0)
+            {
+                return 0f;
+            }
+            if (t <= keys[0].time)
+            {
+                return keys[0].value;
+            }
+            for (int i = 1; i < keys.Length; i++)
+            {
+                Keyframe a = keys[i - 1], b = keys[i];
+                if (t <= b.time)
+                {
+                    float d = b.time - a.time, s = (t - a.time) / d, s2 = s * s, s3 = s2 * s;
+                    return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * d * a.outTangent
+                        + (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * d * b.inTangent;
+                }
+            }
+            return keys[keys.Length - 1].value;
+        }
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length;
+        public WrapMode wrapMode;
+    }
+
+    public class AnimationState
+    {
+        internal Animation owner;
+        internal bool on;
+        float start, since, rate = 1f;
+
+        public string name { get; internal set; }
+        public AnimationClip clip { get; internal set; }
+
+        public float length
+        {
+            get { return clip.length; }
+        }
+
+        public float speed
+        {
+            get { return rate; }
+            set
+            {
+                Rebase(time);
+                rate = value;
+            }
+        }
+
+        public float time
+        {
+            get
+            {
+                owner.Settle();
+                return on ? start + (Time.time - since) * rate : start;
+            }
+            set { Rebase(value); }
+        }
+
+        void Rebase(float t)
+        {
+            start = t;
+            since = Time.time;
+        }
+
+        internal void Begin(float at)
+        {
+            on = true;
+            since = at;
+        }
+
+        internal void Halt()
+        {
+            on = false;
+            start = 0f;
+        }
+
+        internal float End()
+        {
+            WrapMode w = clip.wrapMode != WrapMode.Default ? clip.wrapMode : owner.wrapMode;
+            if (!on || rate == 0f || w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever)
+            {
+                return float.PositiveInfinity;
+            }
+            return since + ((rate > 0f ? length : 0f) - start) / rate;
+        }
+    }
+
+    public class Animation : Behaviour, IEnumerable
+    {
+        public AnimationClip clip;
+        public bool playAutomatically = true;
+        public WrapMode wrapMode;
+        List<AnimationState> states = new List<AnimationState>();
+        Run run;
+
+        sealed class Run
+        {
+            internal Animation owner;
+            internal float born = Time.time;
+            internal bool awake;
+            internal Queue<AnimationState> queued = new Queue<AnimationState>();
+        }
+
+        public Animation()
+        {
+            run = new Run { owner = this };
+        }
+
+        List<AnimationState> States
+        {
+            get
+            {
+                if (run.owner != this)
+                {
+                    run = new Run { owner = this };
+                    states = states.Select(s => new AnimationState { owner = this, clip = s.clip, name = s.name }).ToList();
+                }
+                return states;
+            }
+        }
+
+        public AnimationState this[string name]
+        {
+            get { return States.FirstOrDefault(s => s.name == name); }
+        }
+
+        public bool isPlaying
+        {
+            get
+            {
+                Settle();
+                return states.Any(s => s.on);
+            }
+        }
+
+        internal void Settle()
+        {
+            List<AnimationState> all = States;
+            if (!run.awake)
+            {
+                run.awake = true;
+                if (playAutomatically && clip != null)
+                {
+                    State(clip).Begin(run.born);
+                }
+            }
+            while (true)
+            {
+                AnimationState first = null;
+                float end = Time.time;
+                foreach (AnimationState s in all)
+                {
+                    float e = s.End();
+                    if (e <= end)
+                    {
+                        first = s;
+                        end = e;
+                    }
+                }
+                if (first == null)
+                {
+                    return;
+                }
+                first.Halt();
+                if (run.queued.Count > 0 && !all.Any(s => s.on))
+                {
+                    run.queued.Dequeue().Begin(end);
+                }
+            }
+        }
+
+        AnimationState State(AnimationClip c)
+        {
+            AnimationState s = States.FirstOrDefault(x => x.clip == c) ?? this[c.name];
+            if (s == null)
+            {
+                AddClip(c, c.name);
+                s = this[c.name];
+            }
+            return s;
+        }
+
+        public void AddClip(AnimationClip c, string newName)
+        {
+            States.RemoveAll(s => s.name == newName);
+            states.Add(new AnimationState { owner = this, clip = c, name = newName });
+        }
+
+        public AnimationClip GetClip(string name)
+        {
+            AnimationState s = this[name];
+            return s != null ? s.clip : null;
+        }
+
+        public bool Play(PlayMode mode = PlayMode.StopSameLayer)
+        {
+            return clip != null && Play(State(clip).name, mode);
+        }
+
+        public bool Play(string name, PlayMode mode = PlayMode.StopSameLayer)
+        {
+            Settle();
+            AnimationState s = this[name];
+            if (s == null)
+            {
+                return false;
+            }
+            foreach (AnimationState o in states)
+            {
+                if (o != s && o.on)
+                {
+                    o.Halt();
+                }
+            }
+            if (!s.on)
+            {
+                s.Begin(Time.time);
+            }
+            return true;
+        }
+
+        public AnimationState PlayQueued(string name, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
+        {
+            AnimationState s = this[name];
+            if (s != null)
+            {
+                if (queue == QueueMode.PlayNow || !isPlaying)
+                {
+                    Play(name, mode);
+                }
+                else
+                {
+                    run.queued.Enqueue(s);
+                }
+            }
+            return s;
+        }
+
+        public bool IsPlaying(string name)
+        {
+            Settle();
+            AnimationState s = this[name];
+            return s != null && s.on;
+        }
+
+        public void Stop()
+        {
+            Settle();
+            run.queued.Clear();
+            foreach (AnimationState s in states)
+            {
+                s.Halt();
+            }
+        }
+
+        public void Stop(string name)
+        {
+            Settle();
+            AnimationState s = this[name];
+            if (s != null)
+            {
+                s.Halt();
+            }
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return States.ToList().GetEnumerator();
+        }
+    }
+}

@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
     // Registers the scenes (in build order) and builds "Main"; flags: --lite, --debug, --expires YYYY-MM-DD.
     public static void Setup(string[] args)
@@ -16,6 +16,14 @@ public static class Scenes
         StandIn.RegisterScene("LevelSelection", HubScene);
         StandIn.RegisterScene("Level1", StartingLevelScene);
         StandIn.RegisterScene("Credits", CreditsScene);
+        StandIn.RegisterScene("calibration", CalibrationScene);
+        StandIn.RegisterScene("Mechanics", MechanicsScene);
+        StandIn.RegisterScene("Dungeons", DungeonsScene);
+        StandIn.RegisterScene("JailerBoss", JailerBossScene);
+        StandIn.RegisterScene("CubeguardLevel", CubeguardLevelScene);
+        StandIn.RegisterScene("PyramidBoss", PyramidBossScene);
+        StandIn.RegisterScene("WitchLevel", WitchLevelScene);
+        StandIn.RegisterScene("End Comic", EndComicScene);
         StandIn.Build(() => MainObject(args));
     }
 
@@ -86,6 +94,7 @@ public static class Scenes
         end.starGap = 10;
         end.retryButtonRect = new Rect(150, 300, 100, 80);
         end.continueButtonRect = new Rect(350, 300, 100, 80);
+        end.shareButtonRect = new Rect(480, 300, 80, 80);
         LoadingScreen loading = Add<LoadingScreen>(main);
         loading.enabled = false;
         loading.loadingTextOffset = 300;
@@ -106,6 +115,7 @@ public static class Scenes
         rate.andLiteUrl = "market://details?id=com.example.maze.lite";
         rate.andFullUrl = "market://details?id=com.example.maze";
         rate.dialogPropability = 3;
+        rate.launchInLiteAtStartOfLevel = "Dungeons";
         Size(600, 300, rate.BackgroundStyle);
         Size(150, 80, rate.RatenowButtonStyle, rate.LaterButtonStyle, rate.NoneverButtonStyle);
         Add<FlurryAdLauncher>(main);
@@ -126,7 +136,7 @@ public static class Scenes
         Size(200, 100, mainMenu.playButton);
         Size(80, 80, mainMenu.otherButton, mainMenu.buyMenuButton);
         LevelSelectingMenu select = Add<LevelSelectingMenu>(menu);
-        select.loadableLevels = new string[] { "LevelSelection", "Level1", "Credits" };
+        select.loadableLevels = new string[] { "LevelSelection", "Level1", "Credits", "Mechanics", "End Comic", "JailerBoss", "CubeguardLevel", "PyramidBoss", "WitchLevel" };
         select.enabled = false;
         OtherMenu other = Add<OtherMenu>(menu);
         Size(80, 80, other.creditsButton, other.guidesButton, other.resetButton, other.achievementsAndHiscoreButton,
@@ -139,6 +149,7 @@ public static class Scenes
         Profiles profiles = Add<Profiles>(menu);
         Size(64, 64, profiles.newButton, profiles.deleteButton, profiles.selectToggle);
         profiles.enabled = false;
+        MenuStyles(other);
     }
 
     static void IntroComicScene()
@@ -152,12 +163,16 @@ public static class Scenes
     {
         LevelScene(true, 0f);
         ExitGate("Level1", new Vector3(0f, 0.5f, 8f));
+        PowerupShopStand();
+        HubObjects();
     }
 
     static void StartingLevelScene()
     {
         Level level = LevelScene(false, 6f);
         level.exitGate = ExitGate("", new Vector3(0f, 0.5f, 20f));
+        PlayLevel1(level);
+        PowerupPickups();
     }
 
     static void CreditsScene()
@@ -176,6 +191,7 @@ public static class Scenes
     {
         GameObject go = new GameObject("Level");
         Level level = go.AddComponent<Level>();
+        PlayListener(go);
         level.isLevelSelectionLevel = hub;
         level.starTimes = new float[] { 40f, 60f };
         go.AddComponent<GravityController>().enabled = false;
@@ -264,6 +280,7 @@ public static class Scenes
     static Transform Graphic(string name)
     {
         GameObject go = new GameObject(name);
+        go.layer = 2; // Ignore Raycast: the HUD's powerup graphics are not in the ball's way
         go.AddComponent<BoxCollider>();
         return StandIn.MakePrefab(go).transform;
     }

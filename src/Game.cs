@@ -774,7 +774,7 @@ public class Game : MonoBehaviour
             Buffer.BlockCopy(bytes, 0, chars, 0, bytes.Length);
             String toString = new string(chars);
             PlayerPrefs.SetString("player" + playerNumber + ".collectedPowerupTypesEver",toString);
-            PlayerPrefs.SetString("player" + playerNumber + ".previouslevename", PreviousLevelName);
+            PlayerPrefs.SetString("player" + playerNumber + ".previouslevename", player.previousLevelName);
             PlayerPrefs.SetInt("player" + playerNumber + ".cameraMode",(int)player.cameraMode);
             PlayerPrefs.SetFloat("player" + playerNumber + ".calibrationAngle",player.calibrationAngle);
             PlayerPrefs.SetInt("player" + playerNumber + ".hasFinishedGame", player.hasFinishedGame? 1 : 0);
@@ -934,7 +934,9 @@ public class Game : MonoBehaviour
             int besttimecount = PlayerPrefs.GetInt("hiscore" + i + ".besttimecount");
             for (int j = 0; j < besttimecount; ++j)
             {
-                HiScore timeholder = new HiScore(PlayerPrefs.GetFloat("hiscore" + i + ".besttime" + j + ".time"), players[PlayerPrefs.GetString("hiscore" + i + ".besttime" + j + ".player")]);
+                //a player deleted in Profiles keeps his times on the board, as before the restart
+                string holder = PlayerPrefs.GetString("hiscore" + i + ".besttime" + j + ".player");
+                HiScore timeholder = new HiScore(PlayerPrefs.GetFloat("hiscore" + i + ".besttime" + j + ".time"), players.ContainsKey(holder) ? players[holder] : new Player(holder));
                 scores.Add(timeholder); 
             }
             hiScores.Add(levelname, scores);

@@ -378,6 +378,11 @@ public class LevelEndScreen : MonoBehaviour {
 				ContinueButton();
 			}
 			
+			if (GUI.Button(shareButtonRect, String.Empty, shareButtonStyle)) {
+				parentalGating = true;
+				ParentalGate.ShowParentalGate(this, "EveryPlay");
+			}
+			
 			GUI.EndGroup();
 			
 			

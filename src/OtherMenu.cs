@@ -3,6 +3,7 @@ using UnityEngine;
 public class OtherMenu : MonoBehaviour {
 	public GUIStyle creditsButton;
 	public GUIStyle guidesButton;
+	public GUIStyle profilesButton;
 	public GUIStyle resetButton;
 	public GUIStyle achievementsAndHiscoreButton;
 	public GUIStyle gameCenterButton;
@@ -59,6 +60,24 @@ public class OtherMenu : MonoBehaviour {
 		if (GUILayout.Button(string.Empty, achievementsAndHiscoreButton)) {
 			GetComponent<HiScoreList>().enabled = true;
 			enabled = false;
+		}
+		
+		GUILayout.Space(spaceBetweenButtons);
+		if (GUILayout.Button(string.Empty, guidesButton)) {
+			GetComponent<GuidesMenu>().enabled = true;
+			enabled = false;
+		}
+		
+		GUILayout.Space(spaceBetweenButtons);
+		if (GUILayout.Button(string.Empty, profilesButton)) {
+			GetComponent<Profiles>().enabled = true;
+			enabled = false;
+		}
+		
+		GUILayout.Space(spaceBetweenButtons);
+		if (GUILayout.Button(string.Empty, everyplayButton)) {
+			parentalGating = true;
+			ParentalGate.ShowParentalGate(this, "EveryPlay");
 		}
 		
 		GUILayout.Space(spaceBetweenButtons);

@@ -73,7 +73,14 @@ public class Profiles : MonoBehaviour {
 			
 			GUILayout.BeginVertical(GUILayout.Height(deleteButton.fixedHeight));
 			GUILayout.FlexibleSpace();
-			GUILayout.Label(player.Name, textStyle);
+			if(playerBeingRenamed == player.Name)
+			{
+				newName = GUILayout.TextField(newName, 20, textStyle);
+			}
+			else
+			{
+				GUILayout.Label(player.Name, textStyle);
+			}
 			GUILayout.FlexibleSpace();
 			GUILayout.Label("Latest level", textStyle);
 			GUILayout.FlexibleSpace();
@@ -84,7 +91,15 @@ public class Profiles : MonoBehaviour {
 			GUILayout.FlexibleSpace();
 			if(GUILayout.Button("Rename", renameButtonStyle))
 			{
-
+				if(playerBeingRenamed == player.Name)
+				{
+					playerScheduledForRename = player.Name;
+				}
+				else
+				{
+					playerBeingRenamed = player.Name;
+					newName = player.Name;
+				}
 			}
 			GUILayout.FlexibleSpace();
 			GUILayout.Label(player.previousLevelName, textStyle);
@@ -137,6 +152,9 @@ public class Profiles : MonoBehaviour {
 		GUILayout.EndArea();
 	}
 	string playerScheduledForDelete = string.Empty;
+	string playerBeingRenamed = string.Empty;
+	string playerScheduledForRename = string.Empty;
+	string newName = string.Empty;
 	
 	void Update ()
 	{
@@ -181,6 +199,16 @@ public class Profiles : MonoBehaviour {
 		{
 			Game.Singleton.AllPlayers().Remove(playerScheduledForDelete);
 			playerScheduledForDelete = string.Empty;
+		}
+		
+		//an empty or taken name would drop the renamed player from the dictionary
+		if(playerScheduledForRename.Length > 0)
+		{
+			if(newName.Length > 0 && !Game.Singleton.AllPlayers().ContainsKey(newName))
+			{
+				Game.Singleton.AllPlayers()[playerScheduledForRename].Name = newName;
+			}
+			playerScheduledForRename = playerBeingRenamed = string.Empty;
 		}
 		
 		if(Input.GetKeyDown(KeyCode.Escape)){

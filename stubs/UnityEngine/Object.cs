@@ -53,7 +53,7 @@ namespace UnityEngine
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
             if (go)
             {
-                go.transform.root.gameObject.keep = true;
+                go.keep = true;
             }
         }
 

@@ -10,7 +10,6 @@ public static partial class Scenes
         Level level = LevelScene(false, 0f);
         level.exitGate = ExitGate("", new Vector3(0f, 0.5f, 20f));
         level.gameObject.AddComponent<VariableTimestep>();
-        BallFace();
         Cage(level.gameObject);
         MovingParts(Buttons());
         Guidance();
@@ -215,12 +214,6 @@ public static partial class Scenes
         GuidanceGraphic graphic = picture.AddComponent<GuidanceGraphic>();
         graphic.texture = Tex("guidance_picture", 256, 128);
         graphic.collisionsUntilShown = 1;
-        // The guidance text floats on the shared text's "guidance_text_notvanish" clip.
-        Animation floating = Game.Singleton.GetComponent<Texts>().textObjectPrefab.animation;
-        if (!floating.GetClip("guidance_text_notvanish"))
-        {
-            floating.AddClip(new AnimationClip { name = "guidance_text_notvanish", length = 1f }, "guidance_text_notvanish");
-        }
     }
 
     // Entering "Secret Area" fades "Secret Roof" out and opens "Secret Exit"; leaving fades it back and closes the exit.
@@ -269,20 +262,6 @@ public static partial class Scenes
         waterfall.AddComponent<PaticleCull>();
         Child("Spray", waterfall).AddComponent<ParticleSystem>();
         Thing("Build Settings", 0f, 0f, 0f).AddComponent<MazementBuilder>();
-    }
-
-    // The balls' mesh shows a face picked by ChangingFace (the ball broadcasts BallHasCollided to it).
-    static void BallFace()
-    {
-        foreach (GameObject prefab in new GameObject[] { Game.Singleton.GetBallPrefabForCurrentPlayer(), Game.Singleton.eggPrefab })
-        {
-            GameObject mesh = prefab.GetComponent<Ball>().meshObject;
-            if (!mesh.GetComponent<ChangingFace>())
-            {
-                mesh.renderer.material = new Material(Shader.Find("Diffuse")) { mainTexture = Tex("face_normal") };
-                Add<ChangingFace>(mesh);
-            }
-        }
     }
 
     static GameObject Thing(string name, float x, float y, float z)

@@ -49,6 +49,7 @@ public static partial class Scenes
         Size(120, 60, confirm.confirmButton, confirm.cancelButton);
         Game game = Add<Game>(main);
         game.version = "1.2.0";
+        game.controllerSensitivity = 1.5f;
         game.flurryEnabled = true;
         game.mainMenuLevel = "MainMenu";
         game.startComicLevel = "IntroComic";
@@ -243,12 +244,13 @@ public static partial class Scenes
         GameObject go = new GameObject(name);
         go.tag = "Player";
         go.AddComponent<SphereCollider>();
-        go.AddComponent<Rigidbody>();
+        go.AddComponent<Rigidbody>().mass = 10f;
         AudioSource rolling = go.AddComponent<AudioSource>();
         rolling.clip = Clip(name + "_rolling", 2f);
         rolling.playOnAwake = false;
         GameObject mesh = Child("mesh", go);
-        mesh.AddComponent<MeshRenderer>();
+        mesh.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse")) { mainTexture = Tex("face_normal") };
+        Add<ChangingFace>(mesh);
         Ball ball = Add<Ball>(go);
         ball.meshObject = mesh;
         Add<BallSounder>(go);
@@ -271,7 +273,7 @@ public static partial class Scenes
     static Transform FloatingTextPrefab()
     {
         GameObject go = new GameObject("FloatingText");
-        Animate(go, "text_float", 1f, true);
+        Animate(go, "text_float", 1f, true).AddClip(new AnimationClip { name = "guidance_text_notvanish", length = 1f }, "guidance_text_notvanish");
         go.AddComponent<FloatingText>();
         Child("text", go).AddComponent<TextMesh>();
         return StandIn.MakePrefab(go).transform;

@@ -62,16 +62,7 @@ public class BuyFullGameMenu : MonoBehaviour
         {
             return;
         }
-        GUI.depth = 0;
-        GUI.matrix = Game.Singleton.GUIMatrix;
-
-        GUILayout.BeginArea(Game.Singleton.GetFullscreenGUIRect());
-        GUILayout.BeginVertical();
-        GUILayout.FlexibleSpace();
-        GUILayout.BeginHorizontal();
-        GUILayout.FlexibleSpace();
-
-        GUILayout.BeginVertical(backgroundStyle);
+        GUIHelper.BeginDialog(backgroundStyle);
         GUILayout.Label(Loc.Str("buyfullgame_offer"), offerTextStyle);
         GUILayout.BeginHorizontal();
         GUILayout.FlexibleSpace();
@@ -80,13 +71,7 @@ public class BuyFullGameMenu : MonoBehaviour
         bool close = GUILayout.Button(Loc.Str("buyfullgame_close"), closeButton);
         GUILayout.FlexibleSpace();
         GUILayout.EndHorizontal();
-        GUILayout.EndVertical();
-
-        GUILayout.FlexibleSpace();
-        GUILayout.EndHorizontal();
-        GUILayout.FlexibleSpace();
-        GUILayout.EndVertical();
-        GUILayout.EndArea();
+        GUIHelper.EndDialog();
 
         if (buy)
         {

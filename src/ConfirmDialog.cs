@@ -54,16 +54,7 @@ public class ConfirmDialog : MonoBehaviour
         {
             return;
         }
-        GUI.depth = 0;
-        GUI.matrix = Game.Singleton.GUIMatrix;
-
-        GUILayout.BeginArea(Game.Singleton.GetFullscreenGUIRect());
-        GUILayout.BeginVertical();
-        GUILayout.FlexibleSpace();
-        GUILayout.BeginHorizontal();
-        GUILayout.FlexibleSpace();
-
-        GUILayout.BeginVertical(backgroundStyle);
+        GUIHelper.BeginDialog(backgroundStyle);
         GUILayout.Label(text, textStyle);
         GUILayout.BeginHorizontal();
         GUILayout.FlexibleSpace();
@@ -76,13 +67,7 @@ public class ConfirmDialog : MonoBehaviour
         }
         GUILayout.FlexibleSpace();
         GUILayout.EndHorizontal();
-        GUILayout.EndVertical();
-
-        GUILayout.FlexibleSpace();
-        GUILayout.EndHorizontal();
-        GUILayout.FlexibleSpace();
-        GUILayout.EndVertical();
-        GUILayout.EndArea();
+        GUIHelper.EndDialog();
 
         if (confirmed)
         {

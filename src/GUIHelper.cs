@@ -85,4 +85,27 @@ public class GUIHelper : MonoBehaviour
     {
         return GUILayout.RepeatButton(content, style, GUILayout.Width(size.x), GUILayout.Height(size.y));
     }
+
+    // A box in the middle of the screen, drawn on top of the others (the dialogs); EndDialog closes it.
+    public static void BeginDialog(GUIStyle background)
+    {
+        GUI.depth = 0;
+        GUI.matrix = Game.Singleton.GUIMatrix;
+        GUILayout.BeginArea(Game.Singleton.GetFullscreenGUIRect());
+        GUILayout.BeginVertical();
+        GUILayout.FlexibleSpace();
+        GUILayout.BeginHorizontal();
+        GUILayout.FlexibleSpace();
+        GUILayout.BeginVertical(background);
+    }
+
+    public static void EndDialog()
+    {
+        GUILayout.EndVertical();
+        GUILayout.FlexibleSpace();
+        GUILayout.EndHorizontal();
+        GUILayout.FlexibleSpace();
+        GUILayout.EndVertical();
+        GUILayout.EndArea();
+    }
 }

@@ -63,16 +63,7 @@ public class ParentalGate : MonoBehaviour
         {
             return;
         }
-        GUI.depth = 0;
-        GUI.matrix = Game.Singleton.GUIMatrix;
-
-        GUILayout.BeginArea(Game.Singleton.GetFullscreenGUIRect());
-        GUILayout.BeginVertical();
-        GUILayout.FlexibleSpace();
-        GUILayout.BeginHorizontal();
-        GUILayout.FlexibleSpace();
-
-        GUILayout.BeginVertical(backgroundStyle);
+        GUIHelper.BeginDialog(backgroundStyle);
         GUILayout.Label(string.Format(Loc.Str("parentalgate_question"), first, second), questionStyle);
         answer = GUILayout.TextField(answer, 5, answerField);
         GUILayout.BeginHorizontal();
@@ -82,13 +73,7 @@ public class ParentalGate : MonoBehaviour
         bool cancel = GUILayout.Button(Loc.Str("parentalgate_cancel"), cancelButton);
         GUILayout.FlexibleSpace();
         GUILayout.EndHorizontal();
-        GUILayout.EndVertical();
-
-        GUILayout.FlexibleSpace();
-        GUILayout.EndHorizontal();
-        GUILayout.FlexibleSpace();
-        GUILayout.EndVertical();
-        GUILayout.EndArea();
+        GUIHelper.EndDialog();
 
         if (ok)
         {

@@ -22,7 +22,7 @@ public class BossesTests : Fixture
     void Use(PowerupSystem.PowerupType type)
     {
         PowerupSystem.Singleton.AddPowerup(type);
-        Run("set ball Rigidbody.velocity 0 0 3", "axis \"Use Powerup\" 1", "frames 1");
+        Run("set ball Rigidbody.velocity 0 0 3", "axis \"Use Powerup\" 1", "frames 1", "axis \"Use Powerup\" 0");
     }
 
     static GameObject Find(string name)

@@ -106,17 +106,13 @@ public class PowerupsTests : Fixture
         Assert.Equal(1f, Time.timeScale);
         Assert.Null(GameObject.Find("PowerupGhost(Clone)"));
 
-        // After the level the ghost appears at the hub's gate and heads for the shop.
+        // After the level the ghost appears at the hub's gate and heads for the shop (no rate dialog by chance).
+        Game.dontInvokeRateDialog = true;
         Run("move ball 0 0.5 19.5", "frames 1", "move ball 0 0.5 20.5", "frames 40", "click continueButtonStyle", "frames 12");
         Assert.Equal("LevelSelection", Application.loadedLevelName);
         Assert.True(ghost.GetComponentInChildren<Renderer>().enabled);
         Assert.True(ghost.audio.isPlaying);
-        Run("frames 10");
-        if (RateThisAppDialog.Singleton.isOn)
-        {
-            Run("click LaterButtonStyle", "frames 1");
-        }
-        Run("frames 60");
+        Run("frames 70");
         Assert.True(Vector3.Distance(ghost.transform.position, Level.Current.powerupShop.position) <= 0.1f);
         Assert.False(ghost.GetComponentInChildren<Renderer>().enabled);
         Run("frames 160");

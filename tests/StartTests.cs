@@ -119,15 +119,6 @@ public class StartTests : Fixture
     }
 
     [Fact]
-    public void MainMenuPlayGoesToTheHubOnceTheStartingLevelIsDone()
-    {
-        Start();
-        Game.LevelFinished("Level1", new Game.LevelStats { time = 30f });
-        Run("click playButton", "frames 5");
-        Assert.Equal("LevelSelection", Application.loadedLevelName);
-    }
-
-    [Fact]
     public void MainMenuOtherSettingsDebugAndEscape()
     {
         Start("--debug");

@@ -17,7 +17,6 @@ public static class FlurryAndroid
     public static readonly List<string> fetchedAds = new List<string>();
     public static readonly List<string> shownAds = new List<string>();
     public static readonly List<string> removedAds = new List<string>();
-    public static bool logEnabled;
 
     static void Record(List<string> list, string line)
     {
@@ -32,7 +31,6 @@ public static class FlurryAndroid
 
     public static void setLogEnabled(bool enable)
     {
-        logEnabled = enable;
     }
 
     public static void logEvent(string eventName, bool isTimed)

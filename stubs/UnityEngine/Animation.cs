@@ -8,12 +8,12 @@ namespace UnityEngine
 {
     public enum WrapMode
     {
-        Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8
+        Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8
     }
 
     public enum PlayMode
     {
-        StopSameLayer = 0, StopAll = 4
+        StopSameLayer = 0
     }
 
     public enum QueueMode
@@ -24,14 +24,6 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time, value, inTangent, outTangent;
-
-        public Keyframe(float time, float value, float inTangent = 0f, float outTangent = 0f)
-        {
-            this.time = time;
-            this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
-        }
     }
 
     public class AnimationCurve
@@ -299,16 +291,6 @@ namespace UnityEngine
             Settle();
             run.queued.Clear();
             foreach (AnimationState s in states)
-            {
-                s.Halt();
-            }
-        }
-
-        public void Stop(string name)
-        {
-            Settle();
-            AnimationState s = this[name];
-            if (s != null)
             {
                 s.Halt();
             }

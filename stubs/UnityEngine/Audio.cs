@@ -66,22 +66,6 @@ namespace UnityEngine
             get { return Settle().playing; }
         }
 
-        public float time
-        {
-            get
-            {
-                Run r = Settle();
-                float t = r.playing ? r.offset + Time.time - r.since : r.offset;
-                return clip != null && clip.length > 0f ? t % clip.length : 0f;
-            }
-            set
-            {
-                Run r = Settle();
-                r.offset = value;
-                r.since = Time.time;
-            }
-        }
-
         public void Play()
         {
             Run r = Settle();

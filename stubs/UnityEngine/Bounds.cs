@@ -14,7 +14,6 @@ namespace UnityEngine
         public Vector3 size
         {
             get { return extents * 2f; }
-            set { extents = value * 0.5f; }
         }
 
         public Vector3 min { get { return center - extents; } }
@@ -26,12 +25,6 @@ namespace UnityEngine
             return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
         }
 
-        public bool Intersects(Bounds o)
-        {
-            Vector3 a = min, b = max, c = o.min, d = o.max;
-            return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
-        }
-
         public void Encapsulate(Vector3 p)
         {
             Vector3 a = min, b = max;
@@ -39,12 +32,6 @@ namespace UnityEngine
             b = new Vector3(Mathf.Max(b.x, p.x), Mathf.Max(b.y, p.y), Mathf.Max(b.z, p.z));
             center = (a + b) * 0.5f;
             extents = (b - a) * 0.5f;
-        }
-
-        public void Encapsulate(Bounds o)
-        {
-            Encapsulate(o.min);
-            Encapsulate(o.max);
         }
 
         public override string ToString()

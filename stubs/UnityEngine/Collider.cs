@@ -81,8 +81,4 @@ namespace UnityEngine
             return Box(center, new Vector3(direction == 0 ? d : r, direction == 1 ? d : r, direction == 2 ? d : r));
         }
     }
-
-    public class MeshCollider : Collider
-    {
-    }
 }

@@ -8,11 +8,6 @@ namespace UnityEngine
             StandIn.Print(message == null ? "Null" : message.ToString());
         }
 
-        public static void LogWarning(object message)
-        {
-            StandIn.Print("WARNING: " + message);
-        }
-
         public static void LogError(object message)
         {
             StandIn.Print("ERROR: " + message);

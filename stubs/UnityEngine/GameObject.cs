@@ -12,10 +12,6 @@ namespace UnityEngine
         internal bool keep;
         Transform tr;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -40,16 +36,10 @@ namespace UnityEngine
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-        public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 
         public void SetActive(bool value)
         {
             Engine.SetActive(this, value);
-        }
-
-        public Component AddComponent(Type type)
-        {
-            return Engine.AddComponent(this, type);
         }
 
         public T AddComponent<T>() where T : Component

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Escape = 27, Space = 32, RightArrow = 275, LeftArrow = 276
+        Escape = 27, Space = 32, RightArrow = 275, LeftArrow = 276
     }
 
     public enum TouchPhase
@@ -26,8 +26,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>(), keys = new HashSet<KeyCode>();
-        static readonly HashSet<string> pendingButtons = new HashSet<string>(), buttons = new HashSet<string>();
-        static readonly Dictionary<string, float> pendingAxes = new Dictionary<string, float>(), axes = new Dictionary<string, float>();
+                static readonly Dictionary<string, float> pendingAxes = new Dictionary<string, float>(), axes = new Dictionary<string, float>();
         static readonly Queue<Action> mouseEvents = new Queue<Action>(), touchEvents = new Queue<Action>();
         static Vector3 pendingAcceleration = new Vector3(0f, 0f, -1f), accel = new Vector3(0f, 0f, -1f), mouse;
         static bool mouseDown, mouseHeld, mouseUp, touching;
@@ -38,11 +37,6 @@ namespace UnityEngine
         public static int touchCount { get { return touching ? 1 : 0; } }
 
         public static bool GetKeyDown(KeyCode key)
-        {
-            return keys.Contains(key);
-        }
-
-        public static bool GetKey(KeyCode key)
         {
             return keys.Contains(key);
         }
@@ -70,12 +64,7 @@ namespace UnityEngine
 
         public static bool GetButton(string name)
         {
-            return buttons.Contains(name);
-        }
-
-        public static bool GetButtonDown(string name)
-        {
-            return buttons.Contains(name);
+            return GetAxis(name) != 0f;
         }
 
         public static Touch GetTouch(int index)
@@ -102,10 +91,6 @@ namespace UnityEngine
         public static void SetAxis(string name, float v)
         {
             pendingAxes[name] = v;
-            if (v != 0f)
-            {
-                pendingButtons.Add(name);
-            }
         }
 
         public static void SetMouse(float x, float y, string state)
@@ -157,9 +142,6 @@ namespace UnityEngine
             keys.Clear();
             keys.UnionWith(pendingKeys);
             pendingKeys.Clear();
-            buttons.Clear();
-            buttons.UnionWith(pendingButtons);
-            pendingButtons.Clear();
             foreach (KeyValuePair<string, float> a in pendingAxes)
             {
                 axes[a.Key] = a.Value;
@@ -187,8 +169,6 @@ namespace UnityEngine
         {
             pendingKeys.Clear();
             keys.Clear();
-            pendingButtons.Clear();
-            buttons.Clear();
             pendingAxes.Clear();
             axes.Clear();
             mouseEvents.Clear();

@@ -38,11 +38,6 @@ namespace UnityEngine
             Engine.Destroy(obj, 0);
         }
 
-        public static void Destroy(Object obj, float t)
-        {
-            Engine.Destroy(obj, t);
-        }
-
         public static void DestroyImmediate(Object obj)
         {
             Engine.DestroyNow(obj);

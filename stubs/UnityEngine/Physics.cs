@@ -18,7 +18,6 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point;
         public Vector3 normal;
         public float distance;
         public Collider collider;
@@ -41,9 +40,6 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 point;
-        public Vector3 normal;
-        public Collider thisCollider;
-        public Collider otherCollider;
     }
 
     public class Collision
@@ -52,11 +48,6 @@ namespace UnityEngine
         public Rigidbody rigidbody { get; internal set; }
         public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts { get; internal set; }
-
-        public GameObject gameObject
-        {
-            get { return collider.gameObject; }
-        }
 
         public Transform transform
         {
@@ -131,7 +122,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                hits.Add(new RaycastHit { point = origin + d * near - n * radius, normal = n, distance = near, collider = c });
+                hits.Add(new RaycastHit { normal = n, distance = near, collider = c });
             }
             hits.Sort((h, k) => h.distance.CompareTo(k.distance));
             return hits;
@@ -140,13 +131,6 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return Cast(origin, 0f, direction, distance, layerMask).Count > 0;
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            List<RaycastHit> hits = Cast(origin, 0f, direction, distance, layerMask);
-            hitInfo = hits.FirstOrDefault();
-            return hits.Count > 0;
         }
 
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -216,18 +200,13 @@ namespace UnityEngine
         {
             Bounds bs = self.bounds, bo = other.bounds;
             Vector3 ps = Clamp(bo.center, bs), po = Clamp(ps, bo);
-            Vector3 n = (ps - po).normalized;
-            if (n == Vector3.zero)
-            {
-                n = (bs.center - bo.center).normalized;
-            }
             Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
             return new Collision
             {
                 collider = other,
                 rigidbody = ro,
                 relativeVelocity = (rs != null ? rs.velocity : Vector3.zero) - (ro != null ? ro.velocity : Vector3.zero),
-                contacts = new[] { new ContactPoint { point = (ps + po) * 0.5f, normal = n, thisCollider = self, otherCollider = other } }
+                contacts = new[] { new ContactPoint { point = (ps + po) * 0.5f } }
             };
         }
 

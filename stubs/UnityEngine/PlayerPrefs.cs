@@ -109,16 +109,6 @@ namespace UnityEngine
             Prefs[key] = value ?? "";
         }
 
-        public static bool HasKey(string key)
-        {
-            return Prefs.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Prefs.Remove(key);
-        }
-
         public static void DeleteAll()
         {
             Prefs.Clear();

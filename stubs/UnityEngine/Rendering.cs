@@ -7,12 +7,12 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5
+        ARGB32 = 5
     }
 
     public enum TransparencySortMode
     {
-        Default, Perspective, Orthographic
+        Orthographic = 2
     }
 
     public class Shader : Object

@@ -8,7 +8,7 @@ namespace UnityEngine
 
     public enum RigidbodyInterpolation
     {
-        None, Interpolate, Extrapolate
+        Interpolate = 1
     }
 
     public class Rigidbody : Component
@@ -48,11 +48,6 @@ namespace UnityEngine
         public void WakeUp()
         {
             sleeping = false;
-        }
-
-        public void MovePosition(Vector3 p)
-        {
-            position = p;
         }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)

@@ -46,11 +46,6 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 Normalize(Vector3 v)
-        {
-            return v.normalized;
-        }
-
         public static float Dot(Vector3 a, Vector3 b)
         {
             return a.x * b.x + a.y * b.y + a.z * b.z;
@@ -80,11 +75,6 @@ namespace UnityEngine
         {
             float d = Dot(onNormal, onNormal);
             return d < Mathf.Epsilon ? zero : onNormal * (Dot(v, onNormal) / d);
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 v, float maxLength)
-        {
-            return v.sqrMagnitude > maxLength * maxLength ? v.normalized * maxLength : v;
         }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)

@@ -134,37 +134,24 @@ namespace UnityEngine
         public bool playAutomatically = true;
         public WrapMode wrapMode;
         List<AnimationState> states = new List<AnimationState>();
-        Run run;
+        Run run = new Run();
 
         sealed class Run
         {
-            internal Animation owner;
             internal float born = Time.time;
             internal bool awake;
             internal Queue<AnimationState> queued = new Queue<AnimationState>();
         }
 
-        public Animation()
+        internal override void Cloned()
         {
-            run = new Run { owner = this };
-        }
-
-        List<AnimationState> States
-        {
-            get
-            {
-                if (run.owner != this)
-                {
-                    run = new Run { owner = this };
-                    states = states.Select(s => new AnimationState { owner = this, clip = s.clip, name = s.name }).ToList();
-                }
-                return states;
-            }
+            run = new Run();
+            states = states.Select(s => new AnimationState { owner = this, clip = s.clip, name = s.name }).ToList();
         }
 
         public AnimationState this[string name]
         {
-            get { return States.FirstOrDefault(s => s.name == name); }
+            get { return states.FirstOrDefault(s => s.name == name); }
         }
 
         public bool isPlaying
@@ -178,7 +165,6 @@ namespace UnityEngine
 
         internal void Settle()
         {
-            List<AnimationState> all = States;
             if (!run.awake)
             {
                 run.awake = true;
@@ -191,7 +177,7 @@ namespace UnityEngine
             {
                 AnimationState first = null;
                 float end = Time.time;
-                foreach (AnimationState s in all)
+                foreach (AnimationState s in states)
                 {
                     float e = s.End();
                     if (e <= end)
@@ -205,7 +191,7 @@ namespace UnityEngine
                     return;
                 }
                 first.Halt();
-                if (run.queued.Count > 0 && !all.Any(s => s.on))
+                if (run.queued.Count > 0 && !states.Any(s => s.on))
                 {
                     run.queued.Dequeue().Begin(end);
                 }
@@ -214,7 +200,7 @@ namespace UnityEngine
 
         AnimationState State(AnimationClip c)
         {
-            AnimationState s = States.FirstOrDefault(x => x.clip == c) ?? this[c.name];
+            AnimationState s = states.FirstOrDefault(x => x.clip == c) ?? this[c.name];
             if (s == null)
             {
                 AddClip(c, c.name);
@@ -225,7 +211,7 @@ namespace UnityEngine
 
         public void AddClip(AnimationClip c, string newName)
         {
-            States.RemoveAll(s => s.name == newName);
+            states.RemoveAll(s => s.name == newName);
             states.Add(new AnimationState { owner = this, clip = c, name = newName });
         }
 
@@ -298,7 +284,7 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator()
         {
-            return States.ToList().GetEnumerator();
+            return states.ToList().GetEnumerator();
         }
     }
 }

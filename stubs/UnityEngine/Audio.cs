@@ -27,26 +27,21 @@ namespace UnityEngine
         public bool playOnAwake = true;
         public bool ignoreListenerVolume;
         public bool ignoreListenerPause;
-        Run run;
+        Run run = new Run();
 
         sealed class Run
         {
-            internal AudioSource owner;
             internal bool awake, playing;
             internal float offset, since = Time.time;
         }
 
-        public AudioSource()
+        internal override void Cloned()
         {
-            run = new Run { owner = this };
+            run = new Run();
         }
 
         Run Settle()
         {
-            if (run.owner != this)
-            {
-                run = new Run { owner = this };
-            }
             Run r = run;
             if (!r.awake)
             {

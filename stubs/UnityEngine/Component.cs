@@ -8,6 +8,11 @@ namespace UnityEngine
         internal GameObject go;
 
         public GameObject gameObject { get { return go; } }
+
+        // A copy made by Instantiate starts its own playing state (components that keep one override this).
+        internal virtual void Cloned()
+        {
+        }
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }

@@ -321,6 +321,7 @@ namespace UnityEngine
                 if (pair.Key is Component c && !(c is Transform))
                 {
                     CopyFields(c, (Component)pair.Value, map);
+                    ((Component)pair.Value).Cloned();
                 }
             }
             foreach (GameObject go in made)

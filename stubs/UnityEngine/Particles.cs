@@ -10,26 +10,21 @@ namespace UnityEngine
         public bool enableEmission = true;
         public float emissionRate = 10f;
         public float startLifetime = 5f;
-        Run run;
+        Run run = new Run();
 
         sealed class Run
         {
-            internal ParticleSystem owner;
             internal bool awake, playing;
             internal float since = Time.time, stopped = float.NegativeInfinity;
         }
 
-        public ParticleSystem()
+        internal override void Cloned()
         {
-            run = new Run { owner = this };
+            run = new Run();
         }
 
         Run Settle()
         {
-            if (run.owner != this)
-            {
-                run = new Run { owner = this };
-            }
             Run r = run;
             if (!r.awake)
             {

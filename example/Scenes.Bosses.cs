@@ -136,7 +136,8 @@ public static partial class Scenes
     // The witch's level: the cauldron and its comic, the six items, the witch, her gate, speech bubble and magic.
     static void WitchLevelScene()
     {
-        LevelScene(false, 0f);
+        // Gravity control waits for the egg.
+        LevelScene(false, 0f).witchLevelSelector = true;
         BossBlock("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f), false);
         // WitchComic turns the bars off on the camera it finds by the name "Main Camera".
         GameObject.Find("Main Camera").name = "Camera Rig";
@@ -175,7 +176,8 @@ public static partial class Scenes
         }
         Add<WitchItemIndicator>(new GameObject("Witch Items")).iconSize = new Vector2(64f, 64f);
 
-        GameObject gate = BossBlock("Witch Gate", new Vector3(0f, 1f, 8f), new Vector3(6f, 2f, 0.5f), false);
+        // Risen while the ball is an egg, the gate shuts the egg in with the witch.
+        GameObject gate = BossBlock("Witch Gate", new Vector3(0f, 1f, -9f), new Vector3(6f, 2f, 0.5f), false);
         gate.AddComponent<Witchgate>();
         GameObject zone = BossBlock("Speech Zone", new Vector3(0f, 0.5f, 10f), new Vector3(6f, 2f, 3f), true);
         zone.AddComponent<AudioSource>().clip = Clip("witch_speech", 2f);

@@ -294,8 +294,8 @@ public class Level : MonoBehaviour
 	}
 	
 	public void OnOtherStuffCollected( OtherStuff stuff ) {
-		if ( !currentStats.otherStuffCollected.Contains( stuff.name ) ) {
-			currentStats.otherStuffCollected.Add( stuff.name );
+		if ( !currentStats.otherStuffCollected.Contains( stuff.transform.parent.name ) ) {
+			currentStats.otherStuffCollected.Add( stuff.transform.parent.name );
 			if ( currentStats.otherStuffCollectedAmounts.ContainsKey( stuff.stuffType ) )
 				currentStats.otherStuffCollectedAmounts[stuff.stuffType]++;
 			else

@@ -82,6 +82,7 @@ public class OtherMenu : MonoBehaviour {
 		
 		GUILayout.Space(spaceBetweenButtons);
 		
+		bool guiWasEnabled = GUI.enabled;
 		GUI.enabled = GUI.enabled && !(Game.Singleton.CurrentPlayer.cameraMode == MainCamera.Mode.VirtualJoystickControl);
 		if (GUILayout.Button(string.Empty, calibrationButton)) {
 			if (Game.Singleton.flurryEnabled) {
@@ -89,6 +90,7 @@ public class OtherMenu : MonoBehaviour {
 			}
 			LoadingScreen.LoadLevel(calibrationLevel);
 		}
+		GUI.enabled = guiWasEnabled;
 		
 		GUILayout.FlexibleSpace();
 		GUILayout.EndHorizontal();

@@ -76,7 +76,8 @@ public class BossesTests : Fixture
         Transform jailer = Find("Jailer").transform;
         // The ball at (0, 2) rolls 4 a second: in 1.23 s it is at (4.93, 2), seen from (0, 10).
         Assert.Equal(148.35f, jailer.eulerAngles.y, 1f);
-        Assert.Equal(jailer.eulerAngles.y, Find("Jailer Shadow").transform.eulerAngles.y, 1f);
+        // The shadow, lying flat, keeps the body's heading.
+        Assert.InRange(Quaternion.Angle(Find("Jailer Shadow").transform.rotation, Quaternion.Euler(90f, jailer.eulerAngles.y, 0f)), 0f, 1f);
         Assert.True(Playing("Jailer", "jailer_jump"));
         Run("send Jailer Jump", "frames 37", "send Jailer StopJump", "frames 5");
         Assert.True((jailer.position - new Vector3(4.2f, 1f, 3.19f)).magnitude < 0.2f);
@@ -331,7 +332,9 @@ public class BossesTests : Fixture
     public void CauldronComicTurnsTheBallIntoAnEggThatTheWitchTurnsBackWithTheSixItems()
     {
         Play("WitchLevel");
-        Run("frames 100", "contact ball Cauldron", "frames 1");
+        Run("frames 100");
+        Assert.False(Level.Current.gravityController.enabled);
+        Run("contact ball Cauldron", "frames 1");
         Assert.True(Find("Witch Comic").animation.isPlaying);
         Assert.True(Ball.rigidbody.isKinematic);
         Assert.False(Find("Bats").particleSystem.isPlaying);
@@ -351,7 +354,10 @@ public class BossesTests : Fixture
         Collect("egg", OtherStuff.Type.BatWings, OtherStuff.Type.Bones, OtherStuff.Type.Bottle,
             OtherStuff.Type.Pumpkin, OtherStuff.Type.Diamond, OtherStuff.Type.Worm);
         Assert.Equal(6, Run("gui").Split('\n').Count(l => l.EndsWith("Icon")));
-        Run("move egg 0 0.5 13", "contact egg Witch", "frames 1");
+        Assert.True(Level.Current.gravityController.enabled);
+        Run("move egg 0 0.5 13", "frames 1");
+        Assert.Equal(13f, Ball.transform.position.z);
+        Run("contact egg Witch", "frames 1");
         Assert.Equal(0, Collected(OtherStuff.Type.Worm));
         Assert.True(Find("Witch").audio.isPlaying);
         Assert.Equal("backToBallMusic", Find("Music").audio.clip.name);

@@ -181,6 +181,8 @@ public class MenusTests : Fixture
         Assert.Contains("[calibrationButton] (disabled)", Run("click otherButton", "frames 2", "gui"));
         Run("click calibrationButton", "frames 3");
         Assert.Equal("MainMenu", Application.loadedLevelName);
+        Run("click backButton", "frames 1");
+        Assert.True(Menu<MainMenu>().enabled);
     }
 
     [Fact]

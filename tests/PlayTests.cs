@@ -159,6 +159,10 @@ public class PlayTests : Fixture
         Game.CurrentPlayer.cameraMode = MainCamera.Mode.TopDown;
         Run("move ball 0 0.5 0", "frames 90");
         Assert.Equal(new Vector3(0f, 6.5f, 0f), view.position);
+        // Looking straight down, the view's right is world +x: tilting right turns gravity toward +x.
+        Run("tilt 1 0 0", "frames 30");
+        Assert.True(Physics.gravity.x > 5f);
+        Assert.Equal(0f, Physics.gravity.z, 2);
     }
 
     [Fact]
@@ -224,6 +228,11 @@ public class PlayTests : Fixture
         GoThroughExit();
         Assert.Equal(1, Game.GetCurrentPlayerOtherStuffAmount(OtherStuff.Type.Bottle));
         Assert.Equal(1, Game.GetCurrentPlayerOtherStuffAmount(OtherStuff.Type.Pumpkin));
+        // Collected once and for all: a second visit shows neither again.
+        Run("click retryButtonStyle", "frames 1", "click OK", "frames 5");
+        Assert.Equal("Level1", Application.loadedLevelName);
+        Assert.Null(GameObject.Find("Pumpkin"));
+        Assert.Null(GameObject.Find("Bottle"));
     }
 
     [Fact]

@@ -23,7 +23,8 @@ namespace UnityEngine
             get
             {
                 double m12 = 2.0 * ((double)y * z - (double)w * x), m10 = 2.0 * ((double)x * y + (double)w * z), m11 = 1 - 2.0 * ((double)x * x + (double)z * z);
-                double c = Math.Sqrt(m10 * m10 + m11 * m11), ex = Math.Atan2(-m12, c) * Mathf.Rad2Deg, ez = c > 1e-6 ? Math.Atan2(m10, m11) * Mathf.Rad2Deg : 0;
+                // At a pitch of +-90 degrees the whole turn goes into y and z is 0, as in Unity.
+                double c = Math.Sqrt(m10 * m10 + m11 * m11), ex = c > 1e-4 ? Math.Atan2(-m12, c) * Mathf.Rad2Deg : Math.Sign(-m12) * 90.0, ez = c > 1e-4 ? Math.Atan2(m10, m11) * Mathf.Rad2Deg : 0;
                 Quaternion r = this * Inverse(Euler((float)ex, 0, (float)ez));
                 return new Vector3(Wrap(ex), Wrap(2 * Math.Atan2(r.y, r.w) * Mathf.Rad2Deg), Wrap(ez));
             }
@@ -66,7 +67,9 @@ namespace UnityEngine
             Vector3 r = Vector3.Cross(upwards, f);
             if (r.sqrMagnitude < 1e-12f)
             {
-                r = Vector3.Cross(Math.Abs(f.x) < 0.9f ? Vector3.right : Vector3.up, f);
+                // Forward along upwards: the rotation that turns Vector3.forward onto forward, as in Unity.
+                Vector3 axis = Vector3.Cross(Vector3.forward, f);
+                return AngleAxis((float)Math.Acos(Mathf.Clamp(f.z, -1f, 1f)) * Mathf.Rad2Deg, axis.sqrMagnitude < 1e-12f ? Vector3.up : axis);
             }
             r.Normalize();
             Vector3 u = Vector3.Cross(f, r);

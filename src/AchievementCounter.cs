@@ -4,29 +4,29 @@ using System.Collections.Generic;
 /** Counts the secret areas found on this device (saved in PlayerPrefs) and reports each find. */
 public class AchievementCounter : MonoBehaviour
 {
-    const string secretsFoundKey = "achievements.secretsfound";
+	const string secretsFoundKey = "achievements.secretsfound";
 
-    public static AchievementCounter Singleton { get; private set; }
+	public static AchievementCounter Singleton { get; private set; }
 
-    void Awake()
-    {
-        Singleton = this;
-    }
+	void Awake()
+	{
+		Singleton = this;
+	}
 
-    void OnDestroy()
-    {
-        Singleton = null;
-    }
+	void OnDestroy()
+	{
+		Singleton = null;
+	}
 
-    public void SecretFound()
-    {
-        int found = PlayerPrefs.GetInt(secretsFoundKey) + 1;
-        PlayerPrefs.SetInt(secretsFoundKey, found);
-        Debug.Log("Secrets found: " + found);
-        if (Game.Singleton.flurryEnabled)
-        {
-            FlurryAnalyticHandler.Singleton.LogEvent("Secret area found", new Dictionary<string, string> {
-                { "level", Application.loadedLevelName }, { "secrets found", found.ToString() } }, false);
-        }
-    }
+	public void SecretFound()
+	{
+		int found = PlayerPrefs.GetInt(secretsFoundKey) + 1;
+		PlayerPrefs.SetInt(secretsFoundKey, found);
+		Debug.Log("Secrets found: " + found);
+		if (Game.Singleton.flurryEnabled)
+		{
+			FlurryAnalyticHandler.Singleton.LogEvent("Secret area found", new Dictionary<string, string> {
+				{ "level", Application.loadedLevelName }, { "secrets found", found.ToString() } }, false);
+		}
+	}
 }

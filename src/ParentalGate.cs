@@ -2,89 +2,89 @@ using UnityEngine;
 
 public class ParentalGate : MonoBehaviour
 {
-    public GUIStyle backgroundStyle;
-    public GUIStyle questionStyle;
-    public GUIStyle answerField;
-    public GUIStyle okButton;
-    public GUIStyle cancelButton;
-    public float spaceBetweenButtons = 20;
+	public GUIStyle backgroundStyle;
+	public GUIStyle questionStyle;
+	public GUIStyle answerField;
+	public GUIStyle okButton;
+	public GUIStyle cancelButton;
+	public float spaceBetweenButtons = 20;
 
-    private static ParentalGate singleton;
+	private static ParentalGate singleton;
 
-    private bool shown;
-    private MonoBehaviour caller;
-    private string gateId;
-    private int first;
-    private int second;
-    private string answer = string.Empty;
+	private bool shown;
+	private MonoBehaviour caller;
+	private string gateId;
+	private int first;
+	private int second;
+	private string answer = string.Empty;
 
-    void Awake()
-    {
-        singleton = this;
-    }
+	void Awake()
+	{
+		singleton = this;
+	}
 
-    void OnDestroy()
-    {
-        if (singleton == this)
-        {
-            singleton = null;
-        }
-    }
+	void OnDestroy()
+	{
+		if (singleton == this)
+		{
+			singleton = null;
+		}
+	}
 
-    // Asks a multiplication of two two-digit numbers; the caller gets ParentalLockSucceeded or ParentalLockCancelled with gateId.
-    public static void ShowParentalGate(MonoBehaviour caller, string gateId)
-    {
-        if (!singleton)
-        {
-            GameObject gateObject = new GameObject("Parental Gate");
-            DontDestroyOnLoad(gateObject);
-            gateObject.AddComponent<ParentalGate>();
-        }
-        singleton.caller = caller;
-        singleton.gateId = gateId;
-        singleton.first = Random.Range(10, 100);
-        singleton.second = Random.Range(10, 100);
-        singleton.answer = string.Empty;
-        singleton.shown = true;
-    }
+	// Asks a multiplication of two two-digit numbers; the caller gets ParentalLockSucceeded or ParentalLockCancelled with gateId.
+	public static void ShowParentalGate(MonoBehaviour caller, string gateId)
+	{
+		if (!singleton)
+		{
+			GameObject gateObject = new GameObject("Parental Gate");
+			DontDestroyOnLoad(gateObject);
+			gateObject.AddComponent<ParentalGate>();
+		}
+		singleton.caller = caller;
+		singleton.gateId = gateId;
+		singleton.first = Random.Range(10, 100);
+		singleton.second = Random.Range(10, 100);
+		singleton.answer = string.Empty;
+		singleton.shown = true;
+	}
 
-    void Answer(string message)
-    {
-        shown = false;
-        if (caller)
-        {
-            caller.SendMessage(message, gateId);
-        }
-    }
+	void Answer(string message)
+	{
+		shown = false;
+		if (caller)
+		{
+			caller.SendMessage(message, gateId);
+		}
+	}
 
-    void OnGUI()
-    {
-        if (!shown)
-        {
-            return;
-        }
-        GUIHelper.BeginDialog(backgroundStyle);
-        GUILayout.Label(string.Format(Loc.Str("parentalgate_question"), first, second), questionStyle);
-        answer = GUILayout.TextField(answer, 5, answerField);
-        GUILayout.BeginHorizontal();
-        GUILayout.FlexibleSpace();
-        bool ok = GUILayout.Button(Loc.Str("parentalgate_ok"), okButton);
-        GUILayout.Space(spaceBetweenButtons);
-        bool cancel = GUILayout.Button(Loc.Str("parentalgate_cancel"), cancelButton);
-        GUILayout.FlexibleSpace();
-        GUILayout.EndHorizontal();
-        GUIHelper.EndDialog();
+	void OnGUI()
+	{
+		if (!shown)
+		{
+			return;
+		}
+		GUIHelper.BeginDialog(backgroundStyle);
+		GUILayout.Label(string.Format(Loc.Str("parentalgate_question"), first, second), questionStyle);
+		answer = GUILayout.TextField(answer, 5, answerField);
+		GUILayout.BeginHorizontal();
+		GUILayout.FlexibleSpace();
+		bool ok = GUILayout.Button(Loc.Str("parentalgate_ok"), okButton);
+		GUILayout.Space(spaceBetweenButtons);
+		bool cancel = GUILayout.Button(Loc.Str("parentalgate_cancel"), cancelButton);
+		GUILayout.FlexibleSpace();
+		GUILayout.EndHorizontal();
+		GUIHelper.EndDialog();
 
-        if (ok)
-        {
-            // A wrong answer closes the gate as a cancel.
-            int number;
-            bool right = int.TryParse(answer.Trim(), out number) && number == first * second;
-            Answer(right ? "ParentalLockSucceeded" : "ParentalLockCancelled");
-        }
-        else if (cancel)
-        {
-            Answer("ParentalLockCancelled");
-        }
-    }
+		if (ok)
+		{
+			// A wrong answer closes the gate as a cancel.
+			int number;
+			bool right = int.TryParse(answer.Trim(), out number) && number == first * second;
+			Answer(right ? "ParentalLockSucceeded" : "ParentalLockCancelled");
+		}
+		else if (cancel)
+		{
+			Answer("ParentalLockCancelled");
+		}
+	}
 }

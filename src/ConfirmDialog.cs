@@ -23,10 +23,7 @@ public class ConfirmDialog : MonoBehaviour
 
 	void OnDestroy()
 	{
-		if (Singleton == this)
-		{
-			Singleton = null;
-		}
+		Singleton = null;
 	}
 
 	// The answer goes to target as confirmMessage or cancelMessage; an empty cancelMessage leaves only the confirm button.

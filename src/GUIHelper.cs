@@ -31,10 +31,7 @@ public class GUIHelper : MonoBehaviour
 
 	void OnDestroy()
 	{
-		if (Singleton == this)
-		{
-			Singleton = null;
-		}
+		Singleton = null;
 	}
 
 	public static void LayoutOutlinedLabel(string text, GUIStyle style)

@@ -9,7 +9,7 @@ public class ParentalGate : MonoBehaviour
 	public GUIStyle cancelButton;
 	public float spaceBetweenButtons = 20;
 
-	private static ParentalGate singleton;
+	public static ParentalGate Singleton { get; private set; }
 
 	private bool shown;
 	private MonoBehaviour caller;
@@ -20,32 +20,29 @@ public class ParentalGate : MonoBehaviour
 
 	void Awake()
 	{
-		singleton = this;
+		Singleton = this;
 	}
 
 	void OnDestroy()
 	{
-		if (singleton == this)
-		{
-			singleton = null;
-		}
+		Singleton = null;
 	}
 
 	// Asks a multiplication of two two-digit numbers; the caller gets ParentalLockSucceeded or ParentalLockCancelled with gateId.
 	public static void ShowParentalGate(MonoBehaviour caller, string gateId)
 	{
-		if (!singleton)
+		if (!Singleton)
 		{
 			GameObject gateObject = new GameObject("Parental Gate");
 			DontDestroyOnLoad(gateObject);
 			gateObject.AddComponent<ParentalGate>();
 		}
-		singleton.caller = caller;
-		singleton.gateId = gateId;
-		singleton.first = Random.Range(10, 100);
-		singleton.second = Random.Range(10, 100);
-		singleton.answer = string.Empty;
-		singleton.shown = true;
+		Singleton.caller = caller;
+		Singleton.gateId = gateId;
+		Singleton.first = Random.Range(10, 100);
+		Singleton.second = Random.Range(10, 100);
+		Singleton.answer = string.Empty;
+		Singleton.shown = true;
 	}
 
 	void Answer(string message)

@@ -1,7 +1,6 @@
 using UnityEngine;
-using System.Collections.Generic;
 
-/** Counts the secret areas found on this device (saved in PlayerPrefs) and reports each find. */
+/** Counts the secret areas found on this device (saved in PlayerPrefs) and logs each find. */
 public class AchievementCounter : MonoBehaviour
 {
 	const string secretsFoundKey = "achievements.secretsfound";
@@ -23,10 +22,5 @@ public class AchievementCounter : MonoBehaviour
 		int found = PlayerPrefs.GetInt(secretsFoundKey) + 1;
 		PlayerPrefs.SetInt(secretsFoundKey, found);
 		Debug.Log("Secrets found: " + found);
-		if (Game.Singleton.flurryEnabled)
-		{
-			FlurryAnalyticHandler.Singleton.LogEvent("Secret area found", new Dictionary<string, string> {
-				{ "level", Application.loadedLevelName }, { "secrets found", found.ToString() } }, false);
-		}
 	}
 }

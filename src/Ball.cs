@@ -19,7 +19,6 @@ public class Ball : MonoBehaviour
 	public float fallingTime = 1.5f;
 	public AudioClip fallingSound;
 	public bool fallingSoundPlayed = false;
-	public GameObject deathEffect;
 	public GameObject resetEffect;
 	public float resetDisabledTime = 1f;
 	public GameObject meshObject;
@@ -68,7 +67,7 @@ public class Ball : MonoBehaviour
 			BroadcastMessage("BallHasCollided", SendMessageOptions.DontRequireReceiver);
 			if (sounder)
 			{
-				sounder.Collided(collision.contacts.Length > 0 ? collision.contacts[0].point : transform.position, impact);
+				sounder.Collided(impact);
 			}
 		}
 	}
@@ -93,10 +92,6 @@ public class Ball : MonoBehaviour
 		}
 		if (explode)
 		{
-			if (deathEffect)
-			{
-				Instantiate(deathEffect, transform.position, Quaternion.identity);
-			}
 			rigidbody.velocity = Vector3.zero;
 			rigidbody.isKinematic = true;
 			Hide();

@@ -1,7 +1,7 @@
 using UnityEngine;
 
-/** Rolling sound of the ball, louder with speed while it touches something, and the effect and
-	sound of hard hits. */
+/** Rolling sound of the ball, louder with speed while it touches something, and the sound of
+	hard hits. */
 public class BallSounder : MonoBehaviour
 {
 	public bool allowCollisionEffect = true;
@@ -9,7 +9,6 @@ public class BallSounder : MonoBehaviour
 	public float fullVolumeSpeed = 5f;
 	public AudioClip collisionSound;
 	public float loudCollisionSpeed = 10f;
-	public GameObject collisionEffect;
 
 	private Ball ball;
 
@@ -34,15 +33,11 @@ public class BallSounder : MonoBehaviour
 		}
 	}
 
-	public void Collided(Vector3 point, float speed)
+	public void Collided(float speed)
 	{
 		if (!allowCollisionEffect)
 		{
 			return;
-		}
-		if (collisionEffect)
-		{
-			Instantiate(collisionEffect, point, Quaternion.identity);
 		}
 		if (collisionSound)
 		{

@@ -201,7 +201,8 @@ public class Profiles : MonoBehaviour {
 			playerScheduledForDelete = string.Empty;
 		}
 		
-		//an empty or taken name would drop the renamed player from the dictionary
+		//Name re-keys the dictionary: a taken name would throw after removing the renamed player, and an
+		//empty one would keep the player under an empty key, listed without a name
 		if(playerScheduledForRename.Length > 0)
 		{
 			if(newName.Length > 0 && !Game.Singleton.AllPlayers().ContainsKey(newName))

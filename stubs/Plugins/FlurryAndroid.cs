@@ -1,4 +1,4 @@
-// Stand-in of the Flurry Android plugin for this project, not the real plugin: it records and prints what is asked.
+// Stand-in of the Flurry Android plugin for this project, not the real plugin: it prints what is asked.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,22 +11,14 @@ public enum FlurryAdPlacement
 
 public static class FlurryAndroid
 {
-    public static readonly List<string> sessions = new List<string>();
-    public static readonly List<string> events = new List<string>();
-    public static readonly List<string> endedEvents = new List<string>();
-    public static readonly List<string> fetchedAds = new List<string>();
-    public static readonly List<string> shownAds = new List<string>();
-    public static readonly List<string> removedAds = new List<string>();
-
-    static void Record(List<string> list, string line)
+    static void Print(string line)
     {
-        list.Add(line);
         StandIn.Print("[flurry] " + line);
     }
 
     public static void onStartSession(string apiKey, bool initializeAds, bool enableTestAds)
     {
-        Record(sessions, "session " + apiKey + " ads=" + initializeAds + " testAds=" + enableTestAds);
+        Print("session " + apiKey + " ads=" + initializeAds + " testAds=" + enableTestAds);
     }
 
     public static void setLogEnabled(bool enable)
@@ -35,7 +27,7 @@ public static class FlurryAndroid
 
     public static void logEvent(string eventName, bool isTimed)
     {
-        Record(events, "event " + eventName + (isTimed ? " (timed)" : ""));
+        Print("event " + eventName + (isTimed ? " (timed)" : ""));
     }
 
     public static void logEvent(string eventName, Dictionary<string, string> parameters, bool isTimed)
@@ -45,27 +37,27 @@ public static class FlurryAndroid
         {
             p.Add(kv.Key + "=" + kv.Value);
         }
-        Record(events, "event " + eventName + " {" + string.Join(", ", p) + "}" + (isTimed ? " (timed)" : ""));
+        Print("event " + eventName + " {" + string.Join(", ", p) + "}" + (isTimed ? " (timed)" : ""));
     }
 
     public static void endTimedEvent(string eventName)
     {
-        Record(endedEvents, "end " + eventName);
+        Print("end " + eventName);
     }
 
     public static void fetchAdsForSpace(string adSpace, FlurryAdPlacement placement)
     {
-        Record(fetchedAds, "fetch " + adSpace + " " + placement);
+        Print("fetch " + adSpace + " " + placement);
         FlurryAndroidManager.ReceiveAd(adSpace);
     }
 
     public static void displayAd(string adSpace, FlurryAdPlacement placement, long timeout)
     {
-        Record(shownAds, "show " + adSpace + " " + placement);
+        Print("show " + adSpace + " " + placement);
     }
 
     public static void removeAd(string adSpace)
     {
-        Record(removedAds, "remove " + adSpace);
+        Print("remove " + adSpace);
     }
 }

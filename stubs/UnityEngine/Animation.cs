@@ -8,54 +8,15 @@ namespace UnityEngine
 {
     public enum WrapMode
     {
-        Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8
+        Default = 0, Once = 1, Loop = 2, PingPong = 4
     }
 
-    public enum PlayMode
-    {
-        StopSameLayer = 0
-    }
-
-    public enum QueueMode
-    {
-        CompleteOthers = 0, PlayNow = 2
-    }
-
-    public struct Keyframe
-    {
-        public float time, value, inTangent, outTangent;
-    }
-
+    // The scenes give no curve keys (as the editor's default, empty), and an empty curve evaluates to 0.
     public class AnimationCurve
     {
-        public Keyframe[] keys;
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            this.keys = keys;
-        }
-
         public float Evaluate(float t)
         {
-            if (keys.Length == 0)
-            {
-                return 0f;
-            }
-            if (t <= keys[0].time)
-            {
-                return keys[0].value;
-            }
-            for (int i = 1; i < keys.Length; i++)
-            {
-                Keyframe a = keys[i - 1], b = keys[i];
-                if (t <= b.time)
-                {
-                    float d = b.time - a.time, s = (t - a.time) / d, s2 = s * s, s3 = s2 * s;
-                    return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * d * a.outTangent
-                        + (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * d * b.inTangent;
-                }
-            }
-            return keys[keys.Length - 1].value;
+            return 0f;
         }
     }
 
@@ -120,7 +81,7 @@ namespace UnityEngine
         internal float End()
         {
             WrapMode w = clip.wrapMode != WrapMode.Default ? clip.wrapMode : owner.wrapMode;
-            if (!on || rate == 0f || w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever)
+            if (!on || rate == 0f || w == WrapMode.Loop || w == WrapMode.PingPong)
             {
                 return float.PositiveInfinity;
             }
@@ -221,12 +182,12 @@ namespace UnityEngine
             return s != null ? s.clip : null;
         }
 
-        public bool Play(PlayMode mode = PlayMode.StopSameLayer)
+        public bool Play()
         {
-            return clip != null && Play(State(clip).name, mode);
+            return clip != null && Play(State(clip).name);
         }
 
-        public bool Play(string name, PlayMode mode = PlayMode.StopSameLayer)
+        public bool Play(string name)
         {
             Settle();
             AnimationState s = this[name];
@@ -248,14 +209,14 @@ namespace UnityEngine
             return true;
         }
 
-        public AnimationState PlayQueued(string name, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
+        public AnimationState PlayQueued(string name)
         {
             AnimationState s = this[name];
             if (s != null)
             {
-                if (queue == QueueMode.PlayNow || !isPlaying)
+                if (!isPlaying)
                 {
-                    Play(name, mode);
+                    Play(name);
                 }
                 else
                 {

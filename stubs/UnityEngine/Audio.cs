@@ -20,10 +20,8 @@ namespace UnityEngine
         public static readonly List<string> OneShots = new List<string>();
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public float panLevel = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         public bool ignoreListenerVolume;
         public bool ignoreListenerPause;

@@ -11,7 +11,6 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public float depth;
-        public Color backgroundColor;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         public TransparencySortMode transparencySortMode;
         Matrix4x4? projection;

@@ -67,18 +67,4 @@ namespace UnityEngine
             return new Bounds(transform.TransformPoint(center), Vector3.one * (radius * m * 2f));
         }
     }
-
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        public float height = 2f;
-        public int direction = 1;
-
-        internal override Bounds WorldBounds()
-        {
-            float d = Mathf.Max(height, radius * 2f), r = radius * 2f;
-            return Box(center, new Vector3(direction == 0 ? d : r, direction == 1 ? d : r, direction == 2 ? d : r));
-        }
-    }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 
     public class GUIStyleState
     {
-        public Texture2D background;
         public Color textColor = Color.black;
     }
 
@@ -36,7 +35,7 @@ namespace UnityEngine
         public GUIStyle(GUIStyle other)
         {
             name = other.name;
-            normal = new GUIStyleState { background = other.normal.background, textColor = other.normal.textColor };
+            normal = new GUIStyleState { textColor = other.normal.textColor };
             font = other.font;
             fixedWidth = other.fixedWidth;
             fixedHeight = other.fixedHeight;

@@ -162,7 +162,6 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public Color color = Color.white;
-        public float intensity = 1f;
     }
 
     public class Projector : Behaviour
@@ -172,7 +171,6 @@ namespace UnityEngine
     public class GUITexture : Behaviour
     {
         public Texture texture;
-        public Color color = Color.gray;
         public Rect pixelInset;
     }
 

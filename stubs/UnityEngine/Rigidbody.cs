@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public enum ForceMode
     {
-        Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2
+        Force = 0, VelocityChange = 2
     }
 
     public enum RigidbodyInterpolation
@@ -17,7 +17,6 @@ namespace UnityEngine
         public Vector3 angularVelocity;
         public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public bool isKinematic;
         public bool useGravity = true;
         public RigidbodyInterpolation interpolation;
@@ -57,9 +56,7 @@ namespace UnityEngine
             {
                 return;
             }
-            float dt = Time.fixedDeltaTime;
-            velocity += mode == ForceMode.Force ? force * dt / mass : mode == ForceMode.Acceleration ? force * dt
-                : mode == ForceMode.Impulse ? force / mass : force;
+            velocity += mode == ForceMode.Force ? force * Time.fixedDeltaTime / mass : force;
         }
 
         public void AddTorque(Vector3 torque)

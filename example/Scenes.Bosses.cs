@@ -18,14 +18,12 @@ public static partial class Scenes
         Jailer jailer = go.AddComponent<Jailer>();
         jailer.turnSpeed = 45f;
         jailer.spinFollowSpeed = 2f;
-        jailer.hitEffect = BossPrefab("jailer hit effect");
+        jailer.hitEffect = Effect("jailer hit effect");
         jailer.jumpColliderContainer = new GameObject("No Jump Areas");
-        BossBlock("No Jump Area", new Vector3(10f, 0.5f, 0f), new Vector3(4f, 2f, 4f), true).transform.parent = jailer.jumpColliderContainer.transform;
+        BossBlock("No Jump Area", new Vector3(10f, 0.5f, 0f), new Vector3(4f, 2f, 4f), true, jailer.jumpColliderContainer.transform);
         jailer.triggeredObjects = new GameObject[] { BossTriggered("Exit Door", new Vector3(0f, 1f, 19f)) };
         jailer.disabledObjects = new GameObject[] { BossBlock("Cage", new Vector3(0f, 1f, -5f), new Vector3(4f, 2f, 1f), false) };
-        GameObject mace = Child("Mace", go);
-        mace.transform.localPosition = new Vector3(2f, 0f, 0f);
-        mace.AddComponent<BoxCollider>().isTrigger = true;
+        GameObject mace = BossBlock("Mace", new Vector3(2f, 0f, 0f), Vector3.one, true, go.transform);
         mace.AddComponent<JailerMace>();
         jailer.mace = mace.AddComponent<DeadlyObject>();
         jailer.mace.activated = false;
@@ -37,7 +35,7 @@ public static partial class Scenes
 
         GameObject wall = BossBlock("Wall", new Vector3(-6f, 1f, 10f), new Vector3(1f, 2f, 4f), false);
         wall.tag = "Wall";
-        wall.AddComponent<Wall>().brokenVersion = BossPrefab("broken wall");
+        wall.AddComponent<Wall>().brokenVersion = Effect("broken wall");
 
         BossFireballPickup(new Vector3(3f, 0.5f, 0f));
 
@@ -66,24 +64,20 @@ public static partial class Scenes
         go.AddComponent<Rigidbody>().isKinematic = true;
         BossAnimate(go, "cubeguard_hop", 0.7333333f, "cubeguard_attack", 1f);
         Cubeguard guard = go.AddComponent<Cubeguard>();
-        guard.deathEffect = BossPrefab("cubeguard death effect");
+        guard.deathEffect = Effect("cubeguard death effect");
         guard.waypoints = new Transform[waypoints.Length];
         for (int i = 0; i < waypoints.Length; i++)
         {
             guard.waypoints[i] = new GameObject(name + " waypoint " + (i + 1)).transform;
             guard.waypoints[i].position = waypoints[i];
         }
-        GameObject body = Child(name + " body", go);
+        GameObject body = BossBlock(name + " body", Vector3.zero, Vector3.one, true, go.transform);
         body.tag = "Enemy";
-        body.AddComponent<BoxCollider>().isTrigger = true;
         body.AddComponent<MeshRenderer>();
         body.AddComponent<CubeguardHitDetector>().rootObject = guard;
         guard.body = body.transform;
-        GameObject zone = Child(name + " attack zone", go);
-        BoxCollider box = zone.AddComponent<BoxCollider>();
-        box.center = new Vector3(0f, 0f, 2f);
-        box.size = new Vector3(1f, 1f, 3f);
-        box.isTrigger = true;
+        GameObject zone = BossBlock(name + " attack zone", Vector3.zero, new Vector3(1f, 1f, 3f), true, go.transform);
+        zone.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 2f);
         zone.AddComponent<CubeguardAttackHandler>();
     }
 
@@ -103,7 +97,7 @@ public static partial class Scenes
         BossAnimate(go, "pyramid_angry", 2f, "pyramid_jump", 1f, "pyramid_fall", 1f, "pyramid_floorattack", 3f, "pyramid_charge", 2f);
         Pyramid pyramid = go.AddComponent<Pyramid>();
         pyramid.noJumpObj = new GameObject("No Jump Zones");
-        BossBlock("No Jump Zone", new Vector3(-8f, 0.5f, 0f), new Vector3(4f, 2f, 4f), true).transform.parent = pyramid.noJumpObj.transform;
+        BossBlock("No Jump Zone", new Vector3(-8f, 0.5f, 0f), new Vector3(4f, 2f, 4f), true, pyramid.noJumpObj.transform);
         pyramid.platforms = new Transform[] { new GameObject("Platform 1").transform, new GameObject("Platform 2").transform };
         pyramid.platforms[0].position = new Vector3(8f, 0f, 12f);
         pyramid.platforms[1].position = new Vector3(-8f, 0f, 12f);
@@ -115,18 +109,16 @@ public static partial class Scenes
         pyramid.face = Child("pyramid face", go);
         pyramid.face.AddComponent<MeshRenderer>();
         pyramid.faces = new Texture2D[] { Tex("pyramid_calm"), Tex("pyramid_angry") };
-        pyramid.floorHitEffect = BossPrefab("floor hit effect");
+        pyramid.floorHitEffect = Effect("floor hit effect");
 
         GameObject floor = new GameObject("Breaking Floor");
         floor.transform.position = new Vector3(4f, 0f, 6f);
         PyramidBreakingFloor breaking = floor.AddComponent<PyramidBreakingFloor>();
-        breaking.objs = new GameObject[] { BossPrefab("floor cracked"), BossPrefab("floor crumbling") };
-        breaking.floorParts = BossPrefab("floor parts");
-        breaking.dustEffect = BossPrefab("floor dust");
+        breaking.objs = new GameObject[] { Effect("floor cracked"), Effect("floor crumbling") };
+        breaking.floorParts = Effect("floor parts");
+        breaking.dustEffect = Effect("floor dust");
         breaking.current = Child("floor whole", floor);
-        GameObject area = BossBlock("Breaking Floor Area", new Vector3(4f, 1f, 6f), new Vector3(4f, 4f, 4f), true);
-        area.tag = "pyramidbreakingfloors";
-        area.transform.parent = floor.transform;
+        BossBlock("Breaking Floor Area", new Vector3(0f, 1f, 0f), new Vector3(4f, 4f, 4f), true, floor.transform).tag = "pyramidbreakingfloors";
 
         GameObject comic = new GameObject("Pyramid Comic");
         Animate(comic, "pyramid_comic", 10f, true);
@@ -148,9 +140,9 @@ public static partial class Scenes
         go.audio.playOnAwake = false;
         WitchComic cauldron = Add<WitchComic>(go);
         cauldron.clips = new AudioClip[] { Clip("cauldron_hit", 1f), Clip("cauldron_bubble", 1f), Clip("witch_laugh", 1f) };
-        cauldron.collisionEffect = BossPrefab("cauldron smoke");
-        cauldron.collisionSparks = BossPrefab("cauldron sparks");
-        cauldron.fallenCauldron = BossPrefab("Fallen Cauldron");
+        cauldron.collisionEffect = Effect("cauldron smoke");
+        cauldron.collisionSparks = Effect("cauldron sparks");
+        cauldron.fallenCauldron = Effect("Fallen Cauldron");
         cauldron.bats = new ParticleSystem[] { new GameObject("Bats").AddComponent<ParticleSystem>() };
         cauldron.comic = new GameObject("Witch Comic");
         Animate(cauldron.comic, "witch_comic", 12f, false);
@@ -167,11 +159,10 @@ public static partial class Scenes
             // The item and its holder share a name: the holder keys what is saved, the item what is counted.
             GameObject holder = new GameObject(type.ToString());
             holder.transform.position = new Vector3(-10f + 4f * (int)type, 0.5f, -6f);
-            GameObject item = BossBlock(holder.name, holder.transform.position, Vector3.one, true);
-            item.transform.parent = holder.transform;
+            GameObject item = BossBlock(holder.name, Vector3.zero, Vector3.one, true, holder.transform);
             OtherStuff stuff = item.AddComponent<OtherStuff>();
             stuff.stuffType = type;
-            stuff.collectionEffect = BossPrefab("item sparkle");
+            stuff.collectionEffect = Effect("item sparkle");
         }
         Add<WitchItemIndicator>(new GameObject("Witch Items")).iconSize = new Vector2(64f, 64f);
 
@@ -191,24 +182,13 @@ public static partial class Scenes
         spell.transformTime = 4f;
         spell.magicPoint = new GameObject("Magic Point").transform;
         spell.magicPoint.position = new Vector3(0f, 1.5f, 12f);
-        spell.eggOpenEffect = BossPrefab("egg open effect");
+        spell.eggOpenEffect = Effect("egg open effect");
         spell.transformEffect = Child("Transform Effect", witch);
         GameObject magic = Child("Magic", spell.transformEffect);
         magic.AddComponent<LineRenderer>();
         Child("Magic Sparkles", magic).AddComponent<ParticleSystem>();
         magic.AddComponent<Magic>();
         spell.transformEffect.SetActive(false);
-    }
-
-    // A box collider object; a trigger when asked.
-    static GameObject BossBlock(string name, Vector3 position, Vector3 size, bool trigger)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.position = position;
-        BoxCollider box = go.AddComponent<BoxCollider>();
-        box.size = size;
-        box.isTrigger = trigger;
-        return go;
     }
 
     // Clips given as name, length pairs; the first is the default clip.
@@ -237,13 +217,8 @@ public static partial class Scenes
         CollectiblePowerup pickup = BossBlock("Fireball Pickup", position, Vector3.one, true).AddComponent<CollectiblePowerup>();
         pickup.type = PowerupSystem.PowerupType.PUT_Fireball;
         pickup.respawns = true;
-        pickup.collectionEffect = BossPrefab("fireball pickup effect");
+        pickup.collectionEffect = Effect("fireball pickup effect");
         pickup.collectionEffect.AddComponent<AudioSource>().playOnAwake = false;
-    }
-
-    static GameObject BossPrefab(string name)
-    {
-        return StandIn.MakePrefab(new GameObject(name));
     }
 
     // Black bars on the level's camera for a 4:3 comic, off until the comic turns them on.

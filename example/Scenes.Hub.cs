@@ -16,11 +16,10 @@ public static partial class Scenes
         LevelSelectorExit selectorExit = exit.AddComponent<LevelSelectorExit>();
         selectorExit.levelsNeededCompleteToOpen = new string[] { "Dungeons", "Mechanics" };
         selectorExit.twirl = Child("Exit Twirl", exit);
-        selectorExit.passTrigger = Trigger("Exit Trigger", exit, new Vector3(2f, 2f, 0.5f));
+        selectorExit.passTrigger = BossBlock("Exit Trigger", Vector3.zero, new Vector3(2f, 2f, 0.5f), true, exit.transform).collider;
         selectorExit.passTrigger.gameObject.AddComponent<LevelChanger>().changesToLevel = "Credits";
 
-        GameObject offer = Trigger("Lite Ending", exit, new Vector3(4f, 2f, 0.5f)).gameObject;
-        offer.transform.localPosition = new Vector3(0f, 0f, -2f);
+        GameObject offer = BossBlock("Lite Ending", new Vector3(0f, 0f, -2f), new Vector3(4f, 2f, 0.5f), true, exit.transform);
         offer.AddComponent<LiteEndingAd>().showWhenLevelComplete = "Dungeons";
         Add<BuyFullGameMenu>(offer).fullGameUrl = "market://details?id=com.example.maze";
 
@@ -30,7 +29,7 @@ public static partial class Scenes
         tollbooth.levelNeededToFinish = "Dungeons";
         tollbooth.tollbooth = Child("Barrier", toll);
         Animate(tollbooth.tollbooth, "barrier_up", 1f, false);
-        GameObject sign = Trigger("Tollbooth Sign", toll, new Vector3(2f, 2f, 1f)).gameObject;
+        GameObject sign = BossBlock("Tollbooth Sign", Vector3.zero, new Vector3(2f, 2f, 1f), true, toll.transform);
         tollbooth.guidanceText = sign.AddComponent<GuidanceText>();
         tollbooth.guidanceText.text = "hub_tollbooth";
 
@@ -72,14 +71,6 @@ public static partial class Scenes
         stats.nameText = Child("Name", go).AddComponent<TextMesh>();
         stats.timeText = Child("Time", go).AddComponent<TextMesh>();
         stats.coinsText = Child("Coins", go).AddComponent<TextMesh>();
-    }
-
-    static BoxCollider Trigger(string name, GameObject parent, Vector3 size)
-    {
-        BoxCollider box = Child(name, parent).AddComponent<BoxCollider>();
-        box.size = size;
-        box.isTrigger = true;
-        return box;
     }
 
     static void DungeonsScene()

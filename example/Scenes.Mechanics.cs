@@ -21,12 +21,10 @@ public static partial class Scenes
     // touches it: Friend#1 leaves by its animation's events, Friend#2 at once, the bars fall loose and shatter on the ball.
     static void Cage(GameObject level)
     {
-        GameObject cage = Child("Cage", level);
-        cage.transform.position = new Vector3(0f, 0.5f, 4f);
-        Box(cage, true);
+        GameObject cage = BossBlock("Cage", new Vector3(0f, 0.5f, 4f), Vector3.one, true, level.transform);
         Sound(cage, "cage_break", 1f);
-        cage.AddComponent<BreakableObject>().breakEffect = Effect("Cage Burst");
-        GameObject teleport = Effect("Friend Teleport"), shatter = Effect("Bar Shatter");
+        cage.AddComponent<BreakableObject>().breakEffect = Effect("Cage Burst", 0.5f, true);
+        GameObject teleport = Effect("Friend Teleport", 0.5f, true), shatter = Effect("Bar Shatter", 0.5f, true);
         for (int i = 1; i <= 2; i++)
         {
             GameObject friend = Child("Friend#" + i, cage);
@@ -41,20 +39,16 @@ public static partial class Scenes
             {
                 Animate(friend, "friend_rescued", 1f, false);
             }
-            GameObject bar = Child("Cage Bar " + i, cage);
-            bar.transform.localPosition = new Vector3(i * 1.2f - 1.8f, 0f, 0.5f);
-            Box(bar, false);
+            GameObject bar = BossBlock("Cage Bar " + i, new Vector3(i * 1.2f - 1.8f, 0f, 0.5f), Vector3.one, false, cage.transform);
             bar.AddComponent<Rigidbody>().isKinematic = true;
             Sound(bar, "bar_clank", 0.5f);
             bar.AddComponent<BreakablePart>().destroyEffect = shatter;
         }
-        GameObject boulder = Thing("Boulder", 2.5f, 0.5f, 4f);
+        GameObject boulder = BossBlock("Boulder", new Vector3(2.5f, 0.5f, 4f), Vector3.one, false);
         boulder.tag = "breaker";
-        Box(boulder, false);
         boulder.AddComponent<Rigidbody>();
-        GameObject pot = Thing("Flower Pot", -2f, 0.5f, 2f);
-        Box(pot, true);
-        pot.AddComponent<CrushableProp>().crushEffect = Effect("Pot Crush");
+        GameObject pot = BossBlock("Flower Pot", new Vector3(-2f, 0.5f, 2f), Vector3.one, true);
+        pot.AddComponent<CrushableProp>().crushEffect = Effect("Pot Crush", 0.5f, true);
     }
 
     // "Floor Button" opens the "Door" while pressed; "Timed Button" stays pressed for 3 s and moves the "Lift" (ping-pong)
@@ -62,7 +56,7 @@ public static partial class Scenes
     static GameObject Buttons()
     {
         Button floor = FloorButton("Floor Button", new Vector3(-3f, 0f, -3f));
-        floor.triggered = Thing("Door", -3f, 1f, -6f);
+        floor.triggered = BossBlock("Door", new Vector3(-3f, 1f, -6f), Vector3.one, false);
         DoorOn(floor.triggered);
         Button timed = FloorButton("Timed Button", new Vector3(3f, 0f, -3f));
         timed.staysPressed = true;
@@ -88,15 +82,13 @@ public static partial class Scenes
         GameObject holder = Thing(name, position.x, position.y, position.z);
         Animate(holder, "button_push", 0.5f, false);
         holder.AddComponent<ButtonAnimEvents>();
-        GameObject top = Child(name + " Top", holder);
-        Box(top, false);
+        GameObject top = BossBlock(name + " Top", Vector3.zero, Vector3.one, false, holder.transform);
         Sound(top, "", 0f);
         return Add<Button>(top);
     }
 
     static Door DoorOn(GameObject door)
     {
-        Box(door, false);
         Animate(door, "door_open", 1f, false);
         Sound(door, "", 0f);
         return Add<Door>(door);
@@ -107,12 +99,11 @@ public static partial class Scenes
     // tile, the trap floor (bats fly out), the tipping floor on its spring, the worm and the bat.
     static void MovingParts(GameObject spinner)
     {
-        GameObject area = Thing("Area Trigger", 0f, 0.5f, -8f);
-        Box(area, true);
+        GameObject area = BossBlock("Area Trigger", new Vector3(0f, 0.5f, -8f), Vector3.one, true);
         GameObject drawbridge = Thing("Drawbridge", 0f, 0f, -10f);
         Animate(drawbridge, "drawbridge_lower", 2f, false);
         drawbridge.AddComponent<TriggeredAnimation>().mode = TriggeredAnimation.Mode.Oneshot;
-        GameObject sideDoor = Thing("Side Door", -2f, 1f, -8f);
+        GameObject sideDoor = BossBlock("Side Door", new Vector3(-2f, 1f, -8f), Vector3.one, false);
         DoorOn(sideDoor).openAtStart = true;
         AreaTrigger repeating = area.AddComponent<AreaTrigger>();
         repeating.oneShot = false;
@@ -122,22 +113,16 @@ public static partial class Scenes
             Thing("Spot A", -1f, 0.5f, -8f).transform, Thing("Spot B", 1f, 0.5f, -8f).transform
         };
 
-        GameObject magnet = Thing("Magnet", -6f, 0f, 0f);
-        Box(magnet, true).size = new Vector3(4f, 2f, 2f);
-        magnet.AddComponent<ForceZone>();
-        GameObject fan = Thing("Fan", -6f, 0f, 3f);
-        Box(fan, true).size = new Vector3(4f, 2f, 2f);
-        ForceZone push = fan.AddComponent<ForceZone>();
+        BossBlock("Magnet", new Vector3(-6f, 0f, 0f), new Vector3(4f, 2f, 2f), true).AddComponent<ForceZone>();
+        ForceZone push = BossBlock("Fan", new Vector3(-6f, 0f, 3f), new Vector3(4f, 2f, 2f), true).AddComponent<ForceZone>();
         push.repel = true;
         push.drain = false;
 
-        GameObject bouncer = Thing("Bouncer Tile", -8f, 0f, -3f);
-        Box(bouncer, false);
+        GameObject bouncer = BossBlock("Bouncer Tile", new Vector3(-8f, 0f, -3f), Vector3.one, false);
         Animate(bouncer, "bouncer_bounce", 0.3f, false);
         Sound(bouncer, "boing", 0.3f);
         bouncer.AddComponent<BouncerTile>();
-        GameObject trap = Thing("Trap Floor", -8f, 0f, -6f);
-        Box(trap, false);
+        GameObject trap = BossBlock("Trap Floor", new Vector3(-8f, 0f, -6f), Vector3.one, false);
         Animate(trap, "trapfloor_open", 1f, false);
         Sound(trap, "trapfloor_creak", 1f);
         trap.AddComponent<TrapFloor>();
@@ -149,8 +134,7 @@ public static partial class Scenes
         Sound(swarm, "bat_flutter", 0.5f);
         swarm.AddComponent<BatSounder>();
 
-        GameObject tipping = Thing("Tipping Floor", -10f, 0f, 0f);
-        Box(tipping, false).size = new Vector3(3f, 0.2f, 3f);
+        GameObject tipping = BossBlock("Tipping Floor", new Vector3(-10f, 0f, 0f), new Vector3(3f, 0.2f, 3f), false);
         tipping.AddComponent<Rigidbody>().useGravity = false;
         Sound(tipping, "tipping_creak", 2f).loop = true;
         tipping.AddComponent<RotationSpring>();
@@ -189,9 +173,7 @@ public static partial class Scenes
         batShadow.AddComponent<JailerShadowRotationLock>().body = bat.transform;
         for (int i = 1; i <= 2; i++)
         {
-            GameObject trigger = Thing("Bat Trigger " + i, 4f + i * 2f, 0.5f, 4f);
-            Box(trigger, true);
-            trigger.AddComponent<AreaTrigger>().target = bat.transform;
+            BossBlock("Bat Trigger " + i, new Vector3(4f + i * 2f, 0.5f, 4f), Vector3.one, true).AddComponent<AreaTrigger>().target = bat.transform;
         }
     }
 
@@ -199,19 +181,13 @@ public static partial class Scenes
     // jump button, and a picture shown at the second contact that holds the ball until it is tapped.
     static void Guidance()
     {
-        GameObject tilt = Thing("Guidance Tilt", 0f, 0.5f, 1.5f);
-        Box(tilt, true);
-        tilt.AddComponent<GuidanceText>().text = "guidance_tilt";
-        GameObject jump = Thing("Guidance Jump", 2f, 0.5f, -1f);
-        Box(jump, true);
-        GuidanceText jumpText = jump.AddComponent<GuidanceText>();
+        BossBlock("Guidance Tilt", new Vector3(0f, 0.5f, 1.5f), Vector3.one, true).AddComponent<GuidanceText>().text = "guidance_tilt";
+        GuidanceText jumpText = BossBlock("Guidance Jump", new Vector3(2f, 0.5f, -1f), Vector3.one, true).AddComponent<GuidanceText>();
         jumpText.text = "guidance_jump";
         jumpText.stayWithTheBall = true;
         jumpText.hilightJumpButton = true;
         jumpText.stayUpAfterPlayerLeftSeconds = 0f;
-        GameObject picture = Thing("Guidance Picture", -2f, 0.5f, -1f);
-        Box(picture, true);
-        GuidanceGraphic graphic = picture.AddComponent<GuidanceGraphic>();
+        GuidanceGraphic graphic = BossBlock("Guidance Picture", new Vector3(-2f, 0.5f, -1f), Vector3.one, true).AddComponent<GuidanceGraphic>();
         graphic.texture = Tex("guidance_picture", 256, 128);
         graphic.collisionsUntilShown = 1;
     }
@@ -219,9 +195,7 @@ public static partial class Scenes
     // Entering "Secret Area" fades "Secret Roof" out and opens "Secret Exit"; leaving fades it back and closes the exit.
     static void SecretRoom()
     {
-        GameObject area = Thing("Secret Area", 10f, 0.5f, 8f);
-        Box(area, true).size = new Vector3(4f, 2f, 4f);
-        SecretArea secret = Add<SecretArea>(area);
+        SecretArea secret = Add<SecretArea>(BossBlock("Secret Area", new Vector3(10f, 0.5f, 8f), new Vector3(4f, 2f, 4f), true));
         GameObject roof = Thing("Secret Roof", 10f, 2f, 8f);
         roof.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
         secret.roof = new GameObject[] { roof };
@@ -271,13 +245,6 @@ public static partial class Scenes
         return go;
     }
 
-    static BoxCollider Box(GameObject go, bool trigger)
-    {
-        BoxCollider box = go.AddComponent<BoxCollider>();
-        box.isTrigger = trigger;
-        return box;
-    }
-
     // An audio source that does not play by itself; without a name it is only there for one-shot sounds.
     static AudioSource Sound(GameObject go, string clip, float length)
     {
@@ -288,17 +255,5 @@ public static partial class Scenes
             source.clip = Clip(clip, length);
         }
         return source;
-    }
-
-    // A burst that its ParticlesystemDestructor removes once its particles are gone.
-    static GameObject Effect(string name)
-    {
-        GameObject go = new GameObject(name);
-        ParticleSystem burst = go.AddComponent<ParticleSystem>();
-        burst.loop = false;
-        burst.duration = 0.5f;
-        burst.startLifetime = 0.5f;
-        go.AddComponent<ParticlesystemDestructor>();
-        return StandIn.MakePrefab(go);
     }
 }

@@ -26,10 +26,7 @@ public static partial class Scenes
         pour.liquid.SetActive(false);
         PlayStuff(parent, "Pumpkin", OtherStuff.Type.Pumpkin, new Vector3(-2f, 0.5f, 5f), "").GetComponent<OtherStuff>().triggerWhenCollected = bottle;
 
-        GameObject checkpoint = new GameObject("Checkpoint");
-        checkpoint.transform.parent = parent;
-        checkpoint.transform.position = new Vector3(0f, 0f, 10f);
-        checkpoint.AddComponent<BoxCollider>().isTrigger = true;
+        GameObject checkpoint = BossBlock("Checkpoint", new Vector3(0f, 0f, 10f), Vector3.one, true, parent);
         checkpoint.AddComponent<MeshRenderer>();
         Checkpoint point = Add<Checkpoint>(checkpoint);
         point.torch = Child("Torch", checkpoint);
@@ -39,8 +36,8 @@ public static partial class Scenes
         torch.blue = Child("blue flame", point.torch);
         torch.blue.AddComponent<ParticleSystem>();
 
-        PlayTrigger(parent, "Spikes", new Vector3(0f, 0.5f, 13f), Vector3.one).AddComponent<DeadlyObject>().survivableWithPowerup = true;
-        PlayTrigger(parent, "Death Zone", new Vector3(0f, -5f, 15f), new Vector3(20f, 1f, 4f)).AddComponent<DeathZone>();
+        BossBlock("Spikes", new Vector3(0f, 0.5f, 13f), Vector3.one, true, parent).AddComponent<DeadlyObject>().survivableWithPowerup = true;
+        BossBlock("Death Zone", new Vector3(0f, -5f, 15f), new Vector3(20f, 1f, 4f), true, parent).AddComponent<DeathZone>();
 
         GameObject name = Child("Level Name", GameObject.Find("Main Camera").GetComponentInChildren<Camera>().gameObject);
         Animate(name, "levelname_fade", 3f, false);
@@ -71,13 +68,13 @@ public static partial class Scenes
         coin.transform.position = position;
         Animate(coin, "coin_idle", 1f, false).clip.wrapMode = WrapMode.Loop;
         coin.animation.AddClip(new AnimationClip { name = "coin_collected", length = 0.5f }, "coin_collected");
-        GameObject body = PlayTrigger(coin.transform, "coin", position, Vector3.one);
+        GameObject body = BossBlock("coin", Vector3.zero, Vector3.one, true, coin.transform);
         body.AddComponent<AudioSource>().clip = Clip("coin_pickup", 0.5f);
         body.audio.playOnAwake = false;
         body.AddComponent<Coin>();
         CoinDestroyer destroyer = coin.AddComponent<CoinDestroyer>();
         destroyer.coinObj = body.transform;
-        destroyer.collectionEffect = PlayEffect("coin_sparkle");
+        destroyer.collectionEffect = Effect("coin_sparkle", 5f);
     }
 
     // Other stuff: the parent is its key (and plays the collected animation, if any); returns the touched child.
@@ -92,29 +89,11 @@ public static partial class Scenes
             holder.animation.AddClip(new AnimationClip { name = collectedClip, length = 0.5f }, collectedClip);
             holder.AddComponent<OtherStuffDestroyer>();
         }
-        GameObject body = PlayTrigger(holder.transform, name.ToLower(), position, Vector3.one);
+        GameObject body = BossBlock(name.ToLower(), Vector3.zero, Vector3.one, true, holder.transform);
         OtherStuff stuff = body.AddComponent<OtherStuff>();
         stuff.stuffType = type;
         stuff.collectionAnimationName = collectedClip;
-        stuff.collectionEffect = PlayEffect(name.ToLower() + "_sparkle");
+        stuff.collectionEffect = Effect(name.ToLower() + "_sparkle", 5f);
         return body;
-    }
-
-    static GameObject PlayTrigger(Transform parent, string name, Vector3 position, Vector3 size)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent;
-        go.transform.position = position;
-        BoxCollider box = go.AddComponent<BoxCollider>();
-        box.size = size;
-        box.isTrigger = true;
-        return go;
-    }
-
-    static GameObject PlayEffect(string name)
-    {
-        GameObject go = new GameObject(name);
-        go.AddComponent<ParticleSystem>().loop = false;
-        return StandIn.MakePrefab(go);
     }
 }

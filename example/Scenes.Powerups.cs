@@ -19,9 +19,7 @@ public static partial class Scenes
         Pickup("BigJump Pickup", PowerupSystem.PowerupType.PUT_BigJump, true, new Vector3(4f, 0.5f, 5f), ghost, effect);
         Pickup("ZeroGravity Pickup", PowerupSystem.PowerupType.PUT_ZeroGravity, false, new Vector3(-4f, 0.5f, 5f), ghost, effect);
 
-        GameObject floor = new GameObject("Powerup Floor");
-        floor.transform.position = new Vector3(4f, -0.5f, 6f);
-        floor.AddComponent<BoxCollider>().size = new Vector3(4f, 1f, 14f);
+        BossBlock("Powerup Floor", new Vector3(4f, -0.5f, 6f), new Vector3(4f, 1f, 14f), false);
 
         GameObject broken = new GameObject("Broken Wall");
         Child("pieces", broken).AddComponent<MeshRenderer>();
@@ -30,25 +28,16 @@ public static partial class Scenes
         wall.transform.position = new Vector3(4f, 1f, 9f);
         Wall breakable = wall.AddComponent<Wall>();
         breakable.brokenVersion = StandIn.MakePrefab(broken);
-        breakable.crushEffect = StandIn.MakePrefab(new GameObject("wall crush effect"));
-        GameObject wallCollider = Child("WallCollider", wall);
-        wallCollider.tag = "WallCollider";
-        wallCollider.AddComponent<BoxCollider>().size = new Vector3(3f, 2f, 0.5f);
+        breakable.crushEffect = Effect("wall crush effect");
+        BossBlock("WallCollider", Vector3.zero, new Vector3(3f, 2f, 0.5f), false, wall.transform).tag = "WallCollider";
 
-        GameObject spikes = new GameObject("Spike Trap");
-        spikes.transform.position = new Vector3(4f, 0.25f, 11f);
-        BoxCollider spikeTrigger = spikes.AddComponent<BoxCollider>();
-        spikeTrigger.size = new Vector3(1f, 0.5f, 1f);
-        spikeTrigger.isTrigger = true;
+        GameObject spikes = BossBlock("Spike Trap", new Vector3(4f, 0.25f, 11f), new Vector3(1f, 0.5f, 1f), true);
         spikes.AddComponent<DeadlyObject>().survivableWithPowerup = true;
     }
 
     static void Pickup(string name, PowerupSystem.PowerupType type, bool respawns, Vector3 position, PowerupGhost ghost, GameObject effect)
     {
-        GameObject go = new GameObject(name);
-        go.transform.position = position;
-        BoxCollider box = go.AddComponent<BoxCollider>();
-        box.isTrigger = true;
+        GameObject go = BossBlock(name, position, Vector3.one, true);
         Child("mesh", go).AddComponent<MeshRenderer>();
         CollectiblePowerup pickup = go.AddComponent<CollectiblePowerup>();
         pickup.type = type;
@@ -69,7 +58,7 @@ public static partial class Scenes
         whoosh.playOnAwake = false;
         PowerupGhost ghost = go.AddComponent<PowerupGhost>();
         ghost.trail = trail;
-        ghost.vanishEffect = StandIn.MakePrefab(new GameObject("ghost vanish effect")).AddComponent<ParticleSystem>();
+        ghost.vanishEffect = Effect("ghost vanish effect").AddComponent<ParticleSystem>();
         StandIn.MakePrefab(go);
         return ghost;
     }
@@ -79,10 +68,7 @@ public static partial class Scenes
     {
         GameObject stand = new GameObject("Powerup Shop Stand");
         stand.transform.position = new Vector3(4f, 0.5f, 2f);
-        GameObject go = Child("Powerup Shop", stand);
-        BoxCollider box = go.AddComponent<BoxCollider>();
-        box.size = new Vector3(2f, 2f, 2f);
-        box.isTrigger = true;
+        GameObject go = BossBlock("Powerup Shop", Vector3.zero, new Vector3(2f, 2f, 2f), true, stand.transform);
         go.AddComponent<AudioSource>().playOnAwake = false;
         Camera camera = Child("Shop Camera", stand).AddComponent<Camera>();
         camera.enabled = false;

@@ -141,7 +141,7 @@ public static partial class Scenes
         select.enabled = false;
         OtherMenu other = Add<OtherMenu>(menu);
         Size(80, 80, other.creditsButton, other.guidesButton, other.resetButton, other.achievementsAndHiscoreButton,
-            other.gameCenterButton, other.storyButton, other.everyplayButton, other.calibrationButton);
+            other.everyplayButton, other.calibrationButton, other.profilesButton);
         other.enabled = false;
         Add<HiScoreList>(menu).enabled = false;
         GuidesMenu guides = Add<GuidesMenu>(menu);
@@ -150,7 +150,6 @@ public static partial class Scenes
         Profiles profiles = Add<Profiles>(menu);
         Size(64, 64, profiles.newButton, profiles.deleteButton, profiles.selectToggle);
         profiles.enabled = false;
-        MenuStyles(other);
     }
 
     static void IntroComicScene()
@@ -158,6 +157,14 @@ public static partial class Scenes
         GameObject comic = new GameObject("Comic");
         Animate(comic, "intro_comic", 30f, true);
         comic.AddComponent<ComicLevelLoader>();
+    }
+
+    // The comic that ends the game: loops until skipped (Space or a tap), then the credits.
+    static void EndComicScene()
+    {
+        GameObject comic = new GameObject("End Comic");
+        Animate(comic, "end_comic", 20f, true).clip.wrapMode = WrapMode.PingPong;
+        comic.AddComponent<EndComic>();
     }
 
     static void HubScene()
@@ -223,13 +230,10 @@ public static partial class Scenes
         GameObject gate = new GameObject(changesToLevel == "" ? "Exit Gate" : "Gate " + changesToLevel);
         gate.transform.position = position;
         Animate(gate, "gateroll", 1f, false);
-        GameObject trigger = Child("Portal", gate);
-        BoxCollider box = trigger.AddComponent<BoxCollider>();
-        box.size = new Vector3(2f, 2f, 0.5f);
-        box.isTrigger = true;
+        GameObject trigger = BossBlock("Portal", Vector3.zero, new Vector3(2f, 2f, 0.5f), true, gate.transform);
         Portal portal = trigger.AddComponent<Portal>();
         portal.changesToLevel = changesToLevel;
-        portal.passTrigger = box;
+        portal.passTrigger = trigger.collider;
         portal.twirl = Child("Twirl", trigger);
         portal.portalEffect = Child("Portal Effect", trigger).AddComponent<ParticleEmitter>();
         portal.portalEffect.emit = false;
@@ -285,6 +289,36 @@ public static partial class Scenes
         go.layer = 2; // Ignore Raycast: the HUD's powerup graphics are not in the ball's way
         go.AddComponent<BoxCollider>();
         return StandIn.MakePrefab(go).transform;
+    }
+
+    // A box collider object (a trigger when asked) at a position in its parent, if it has one.
+    static GameObject BossBlock(string name, Vector3 position, Vector3 size, bool trigger, Transform parent = null)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent;
+        go.transform.localPosition = position;
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.size = size;
+        box.isTrigger = trigger;
+        return go;
+    }
+
+    // An effect prefab: empty, or, given how long it lasts, a particle system that plays once for that long; one that
+    // destructs has a ParticlesystemDestructor, which removes it once its particles are gone.
+    static GameObject Effect(string name, float lasts = 0f, bool destructs = false)
+    {
+        GameObject go = new GameObject(name);
+        if (lasts > 0f)
+        {
+            ParticleSystem burst = go.AddComponent<ParticleSystem>();
+            burst.loop = false;
+            burst.duration = burst.startLifetime = lasts;
+        }
+        if (destructs)
+        {
+            go.AddComponent<ParticlesystemDestructor>();
+        }
+        return StandIn.MakePrefab(go);
     }
 
     // Adds a component and gives every texture and sound it leaves unset a blank one named after the field.

@@ -7,12 +7,12 @@ public static partial class Scenes
     static void JailerBossScene()
     {
         Level level = LevelScene(false, 0f);
-        BossBlock("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f), false);
+        Block("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f), false);
         Child("Friend 1", level.gameObject).AddComponent<RescuableFriendly>();
         Child("Friend 2", level.gameObject).AddComponent<RescuableFriendly>();
         Animate(new GameObject("black"), "fade_to_black", 1f, false);
 
-        GameObject go = BossBlock("Jailer", new Vector3(0f, 1f, 10f), new Vector3(2f, 2f, 2f), false);
+        GameObject go = Block("Jailer", new Vector3(0f, 1f, 10f), new Vector3(2f, 2f, 2f), false);
         BossAnimate(go, "jailer", 5f, "jailer_jump", 1.5f, "jailer_stunned", 3f, "jailer_hit", 1f, "jailer_death", 3f);
         go.AddComponent<AudioSource>().clip = Clip("jailer_spin", 5f);
         Jailer jailer = go.AddComponent<Jailer>();
@@ -20,10 +20,10 @@ public static partial class Scenes
         jailer.spinFollowSpeed = 2f;
         jailer.hitEffect = Effect("jailer hit effect");
         jailer.jumpColliderContainer = new GameObject("No Jump Areas");
-        BossBlock("No Jump Area", new Vector3(10f, 0.5f, 0f), new Vector3(4f, 2f, 4f), true, jailer.jumpColliderContainer.transform);
+        Block("No Jump Area", new Vector3(10f, 0.5f, 0f), new Vector3(4f, 2f, 4f), true, jailer.jumpColliderContainer.transform);
         jailer.triggeredObjects = new GameObject[] { BossTriggered("Exit Door", new Vector3(0f, 1f, 19f)) };
-        jailer.disabledObjects = new GameObject[] { BossBlock("Cage", new Vector3(0f, 1f, -5f), new Vector3(4f, 2f, 1f), false) };
-        GameObject mace = BossBlock("Mace", new Vector3(2f, 0f, 0f), Vector3.one, true, go.transform);
+        jailer.disabledObjects = new GameObject[] { Block("Cage", new Vector3(0f, 1f, -5f), new Vector3(4f, 2f, 1f), false) };
+        GameObject mace = Block("Mace", new Vector3(2f, 0f, 0f), Vector3.one, true, go.transform);
         mace.AddComponent<JailerMace>();
         jailer.mace = mace.AddComponent<DeadlyObject>();
         jailer.mace.activated = false;
@@ -33,7 +33,7 @@ public static partial class Scenes
         shadow.transform.eulerAngles = new Vector3(90f, 0f, 0f);
         shadow.AddComponent<JailerShadowRotationLock>().body = go.transform;
 
-        GameObject wall = BossBlock("Wall", new Vector3(-6f, 1f, 10f), new Vector3(1f, 2f, 4f), false);
+        GameObject wall = Block("Wall", new Vector3(-6f, 1f, 10f), new Vector3(1f, 2f, 4f), false);
         wall.tag = "Wall";
         wall.AddComponent<Wall>().brokenVersion = Effect("broken wall");
 
@@ -51,7 +51,7 @@ public static partial class Scenes
     static void CubeguardLevelScene()
     {
         LevelScene(false, 0f);
-        BossBlock("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f), false);
+        Block("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f), false);
         BossCubeguard("Cubeguard", new Vector3(0f, 0.5f, 6f), new Vector3(0f, 0.5f, 9f), new Vector3(0f, 0.5f, 6f));
         BossCubeguard("Cubeguard 2", new Vector3(6f, 0.5f, 6f));
         BossFireballPickup(new Vector3(3f, 0.5f, 0f));
@@ -71,12 +71,12 @@ public static partial class Scenes
             guard.waypoints[i] = new GameObject(name + " waypoint " + (i + 1)).transform;
             guard.waypoints[i].position = waypoints[i];
         }
-        GameObject body = BossBlock(name + " body", Vector3.zero, Vector3.one, true, go.transform);
+        GameObject body = Block(name + " body", Vector3.zero, Vector3.one, true, go.transform);
         body.tag = "Enemy";
         body.AddComponent<MeshRenderer>();
         body.AddComponent<CubeguardHitDetector>().rootObject = guard;
         guard.body = body.transform;
-        GameObject zone = BossBlock(name + " attack zone", Vector3.zero, new Vector3(1f, 1f, 3f), true, go.transform);
+        GameObject zone = Block(name + " attack zone", Vector3.zero, new Vector3(1f, 1f, 3f), true, go.transform);
         zone.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 2f);
         zone.AddComponent<CubeguardAttackHandler>();
     }
@@ -85,11 +85,11 @@ public static partial class Scenes
     static void PyramidBossScene()
     {
         LevelScene(false, 0f);
-        BossBlock("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f), false);
+        Block("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f), false);
         Animate(new GameObject("endblack"), "end_fade", 1f, false);
-        BossBlock("Attack Trigger", new Vector3(0f, 0.5f, 3f), new Vector3(10f, 2f, 1f), true).AddComponent<PyramidAttackTrigger>();
+        Block("Attack Trigger", new Vector3(0f, 0.5f, 3f), new Vector3(10f, 2f, 1f), true).AddComponent<PyramidAttackTrigger>();
 
-        GameObject go = BossBlock("Pyramid", new Vector3(0f, 1f, 10f), new Vector3(2f, 2f, 2f), false);
+        GameObject go = Block("Pyramid", new Vector3(0f, 1f, 10f), new Vector3(2f, 2f, 2f), false);
         go.AddComponent<Rigidbody>().isKinematic = true;
         go.AddComponent<AudioSource>().clip = Clip("pyramid_death", 2f);
         go.audio.playOnAwake = false;
@@ -97,7 +97,7 @@ public static partial class Scenes
         BossAnimate(go, "pyramid_angry", 2f, "pyramid_jump", 1f, "pyramid_fall", 1f, "pyramid_floorattack", 3f, "pyramid_charge", 2f);
         Pyramid pyramid = go.AddComponent<Pyramid>();
         pyramid.noJumpObj = new GameObject("No Jump Zones");
-        BossBlock("No Jump Zone", new Vector3(-8f, 0.5f, 0f), new Vector3(4f, 2f, 4f), true, pyramid.noJumpObj.transform);
+        Block("No Jump Zone", new Vector3(-8f, 0.5f, 0f), new Vector3(4f, 2f, 4f), true, pyramid.noJumpObj.transform);
         pyramid.platforms = new Transform[] { new GameObject("Platform 1").transform, new GameObject("Platform 2").transform };
         pyramid.platforms[0].position = new Vector3(8f, 0f, 12f);
         pyramid.platforms[1].position = new Vector3(-8f, 0f, 12f);
@@ -118,7 +118,7 @@ public static partial class Scenes
         breaking.floorParts = Effect("floor parts");
         breaking.dustEffect = Effect("floor dust");
         breaking.current = Child("floor whole", floor);
-        BossBlock("Breaking Floor Area", new Vector3(0f, 1f, 0f), new Vector3(4f, 4f, 4f), true, floor.transform).tag = "pyramidbreakingfloors";
+        Block("Breaking Floor Area", new Vector3(0f, 1f, 0f), new Vector3(4f, 4f, 4f), true, floor.transform).tag = "pyramidbreakingfloors";
 
         GameObject comic = new GameObject("Pyramid Comic");
         Animate(comic, "pyramid_comic", 10f, true);
@@ -130,13 +130,13 @@ public static partial class Scenes
     {
         // Gravity control waits for the egg.
         LevelScene(false, 0f).witchLevelSelector = true;
-        BossBlock("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f), false);
+        Block("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f), false);
         // WitchComic turns the bars off on the camera it finds by the name "Main Camera".
         GameObject.Find("Main Camera").name = "Camera Rig";
         Camera.main.gameObject.name = "Main Camera";
         ComicAspectRatioHandler bars = BossBars();
 
-        GameObject go = BossBlock("Cauldron", new Vector3(0f, 0.5f, 4f), Vector3.one, false);
+        GameObject go = Block("Cauldron", new Vector3(0f, 0.5f, 4f), Vector3.one, false);
         go.AddComponent<AudioSource>().clip = Clip("witch_comic_talk", 5f);
         go.audio.playOnAwake = false;
         WitchComic cauldron = Add<WitchComic>(go);
@@ -160,7 +160,7 @@ public static partial class Scenes
             // The item and its holder share a name: the holder keys what is saved, the item what is counted.
             GameObject holder = new GameObject(type.ToString());
             holder.transform.position = new Vector3(-10f + 4f * (int)type, 0.5f, -6f);
-            GameObject item = BossBlock(holder.name, Vector3.zero, Vector3.one, true, holder.transform);
+            GameObject item = Block(holder.name, Vector3.zero, Vector3.one, true, holder.transform);
             OtherStuff stuff = item.AddComponent<OtherStuff>();
             stuff.stuffType = type;
             stuff.collectionEffect = Effect("item sparkle");
@@ -168,16 +168,16 @@ public static partial class Scenes
         Add<WitchItemIndicator>(new GameObject("Witch Items")).iconSize = new Vector2(64f, 64f);
 
         // Risen while the ball is an egg, the gate shuts the egg in with the witch.
-        GameObject gate = BossBlock("Witch Gate", new Vector3(0f, 1f, -9f), new Vector3(6f, 2f, 0.5f), false);
+        GameObject gate = Block("Witch Gate", new Vector3(0f, 1f, -9f), new Vector3(6f, 2f, 0.5f), false);
         gate.AddComponent<Witchgate>();
-        GameObject zone = BossBlock("Speech Zone", new Vector3(0f, 0.5f, 10f), new Vector3(6f, 2f, 3f), true);
+        GameObject zone = Block("Speech Zone", new Vector3(0f, 0.5f, 10f), new Vector3(6f, 2f, 3f), true);
         zone.AddComponent<AudioSource>().clip = Clip("witch_speech", 2f);
         zone.audio.playOnAwake = false;
         WitchSpeechBubble bubble = zone.AddComponent<WitchSpeechBubble>();
         bubble.bubble = Child("Speech Bubble", zone);
         bubble.bubble.AddComponent<MeshRenderer>();
 
-        GameObject witch = BossBlock("Witch", new Vector3(0f, 1f, 14f), new Vector3(1f, 2f, 1f), false);
+        GameObject witch = Block("Witch", new Vector3(0f, 1f, 14f), new Vector3(1f, 2f, 1f), false);
         witch.AddComponent<AudioSource>().clip = Clip("witch_spell", 3f);
         witch.audio.playOnAwake = false;
         Witch spell = Add<Witch>(witch);
@@ -216,7 +216,7 @@ public static partial class Scenes
     // A fireball to pick up, back again once the player has none.
     static void BossFireballPickup(Vector3 position)
     {
-        CollectiblePowerup pickup = BossBlock("Fireball Pickup", position, Vector3.one, true).AddComponent<CollectiblePowerup>();
+        CollectiblePowerup pickup = Block("Fireball Pickup", position, Vector3.one, true).AddComponent<CollectiblePowerup>();
         pickup.type = PowerupSystem.PowerupType.PUT_Fireball;
         pickup.respawns = true;
         pickup.collectionEffect = Effect("fireball pickup effect");

@@ -16,10 +16,10 @@ public static partial class Scenes
         LevelSelectorExit selectorExit = exit.AddComponent<LevelSelectorExit>();
         selectorExit.levelsNeededCompleteToOpen = new string[] { "Dungeons", "Mechanics" };
         selectorExit.twirl = Child("Exit Twirl", exit);
-        selectorExit.passTrigger = BossBlock("Exit Trigger", Vector3.zero, new Vector3(2f, 2f, 0.5f), true, exit.transform).collider;
+        selectorExit.passTrigger = Block("Exit Trigger", Vector3.zero, new Vector3(2f, 2f, 0.5f), true, exit.transform).collider;
         selectorExit.passTrigger.gameObject.AddComponent<LevelChanger>().changesToLevel = "Credits";
 
-        GameObject offer = BossBlock("Lite Ending", new Vector3(0f, 0f, -2f), new Vector3(4f, 2f, 0.5f), true, exit.transform);
+        GameObject offer = Block("Lite Ending", new Vector3(0f, 0f, -2f), new Vector3(4f, 2f, 0.5f), true, exit.transform);
         offer.AddComponent<LiteEndingAd>().showWhenLevelComplete = "Dungeons";
         Add<BuyFullGameMenu>(offer).fullGameUrl = "market://details?id=com.example.maze";
 
@@ -29,7 +29,7 @@ public static partial class Scenes
         tollbooth.levelNeededToFinish = "Dungeons";
         tollbooth.tollbooth = Child("Barrier", toll);
         Animate(tollbooth.tollbooth, "barrier_up", 1f, false);
-        GameObject sign = BossBlock("Tollbooth Sign", Vector3.zero, new Vector3(2f, 2f, 1f), true, toll.transform);
+        GameObject sign = Block("Tollbooth Sign", Vector3.zero, new Vector3(2f, 2f, 1f), true, toll.transform);
         tollbooth.guidanceText = sign.AddComponent<GuidanceText>();
         tollbooth.guidanceText.text = "hub_tollbooth";
 

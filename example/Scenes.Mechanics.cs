@@ -21,7 +21,7 @@ public static partial class Scenes
     // touches it: Friend#1 leaves by its animation's events, Friend#2 at once, the bars fall loose and shatter on the ball.
     static void Cage(GameObject level)
     {
-        GameObject cage = BossBlock("Cage", new Vector3(0f, 0.5f, 4f), Vector3.one, true, level.transform);
+        GameObject cage = Block("Cage", new Vector3(0f, 0.5f, 4f), Vector3.one, true, level.transform);
         Sound(cage, "cage_break", 1f);
         cage.AddComponent<BreakableObject>().breakEffect = Effect("Cage Burst", 0.5f, true);
         GameObject teleport = Effect("Friend Teleport", 0.5f, true), shatter = Effect("Bar Shatter", 0.5f, true);
@@ -39,15 +39,15 @@ public static partial class Scenes
             {
                 Animate(friend, "friend_rescued", 1f, false);
             }
-            GameObject bar = BossBlock("Cage Bar " + i, new Vector3(i * 1.2f - 1.8f, 0f, 0.5f), Vector3.one, false, cage.transform);
+            GameObject bar = Block("Cage Bar " + i, new Vector3(i * 1.2f - 1.8f, 0f, 0.5f), Vector3.one, false, cage.transform);
             bar.AddComponent<Rigidbody>().isKinematic = true;
             Sound(bar, "bar_clank", 0.5f);
             bar.AddComponent<BreakablePart>().destroyEffect = shatter;
         }
-        GameObject boulder = BossBlock("Boulder", new Vector3(2.5f, 0.5f, 4f), Vector3.one, false);
+        GameObject boulder = Block("Boulder", new Vector3(2.5f, 0.5f, 4f), Vector3.one, false);
         boulder.tag = "breaker";
         boulder.AddComponent<Rigidbody>();
-        GameObject pot = BossBlock("Flower Pot", new Vector3(-2f, 0.5f, 2f), Vector3.one, true);
+        GameObject pot = Block("Flower Pot", new Vector3(-2f, 0.5f, 2f), Vector3.one, true);
         pot.AddComponent<CrushableProp>().crushEffect = Effect("Pot Crush", 0.5f, true);
     }
 
@@ -56,7 +56,7 @@ public static partial class Scenes
     static GameObject Buttons()
     {
         Button floor = FloorButton("Floor Button", new Vector3(-3f, 0f, -3f));
-        floor.triggered = BossBlock("Door", new Vector3(-3f, 1f, -6f), Vector3.one, false);
+        floor.triggered = Block("Door", new Vector3(-3f, 1f, -6f), Vector3.one, false);
         DoorOn(floor.triggered);
         Button timed = FloorButton("Timed Button", new Vector3(3f, 0f, -3f));
         timed.staysPressed = true;
@@ -82,7 +82,7 @@ public static partial class Scenes
         GameObject holder = Thing(name, position.x, position.y, position.z);
         Animate(holder, "button_push", 0.5f, false);
         holder.AddComponent<ButtonAnimEvents>();
-        GameObject top = BossBlock(name + " Top", Vector3.zero, Vector3.one, false, holder.transform);
+        GameObject top = Block(name + " Top", Vector3.zero, Vector3.one, false, holder.transform);
         Sound(top, "", 0f);
         return Add<Button>(top);
     }
@@ -99,11 +99,11 @@ public static partial class Scenes
     // tile, the trap floor (bats fly out), the tipping floor on its spring, the worm and the bat.
     static void MovingParts(GameObject spinner)
     {
-        GameObject area = BossBlock("Area Trigger", new Vector3(0f, 0.5f, -8f), Vector3.one, true);
+        GameObject area = Block("Area Trigger", new Vector3(0f, 0.5f, -8f), Vector3.one, true);
         GameObject drawbridge = Thing("Drawbridge", 0f, 0f, -10f);
         Animate(drawbridge, "drawbridge_lower", 2f, false);
         drawbridge.AddComponent<TriggeredAnimation>().mode = TriggeredAnimation.Mode.Oneshot;
-        GameObject sideDoor = BossBlock("Side Door", new Vector3(-2f, 1f, -8f), Vector3.one, false);
+        GameObject sideDoor = Block("Side Door", new Vector3(-2f, 1f, -8f), Vector3.one, false);
         DoorOn(sideDoor).openAtStart = true;
         AreaTrigger repeating = area.AddComponent<AreaTrigger>();
         repeating.oneShot = false;
@@ -113,16 +113,16 @@ public static partial class Scenes
             Thing("Spot A", -1f, 0.5f, -8f).transform, Thing("Spot B", 1f, 0.5f, -8f).transform
         };
 
-        BossBlock("Magnet", new Vector3(-6f, 0f, 0f), new Vector3(4f, 2f, 2f), true).AddComponent<ForceZone>();
-        ForceZone push = BossBlock("Fan", new Vector3(-6f, 0f, 3f), new Vector3(4f, 2f, 2f), true).AddComponent<ForceZone>();
+        Block("Magnet", new Vector3(-6f, 0f, 0f), new Vector3(4f, 2f, 2f), true).AddComponent<ForceZone>();
+        ForceZone push = Block("Fan", new Vector3(-6f, 0f, 3f), new Vector3(4f, 2f, 2f), true).AddComponent<ForceZone>();
         push.repel = true;
         push.drain = false;
 
-        GameObject bouncer = BossBlock("Bouncer Tile", new Vector3(-8f, 0f, -3f), Vector3.one, false);
+        GameObject bouncer = Block("Bouncer Tile", new Vector3(-8f, 0f, -3f), Vector3.one, false);
         Animate(bouncer, "bouncer_bounce", 0.3f, false);
         Sound(bouncer, "boing", 0.3f);
         bouncer.AddComponent<BouncerTile>();
-        GameObject trap = BossBlock("Trap Floor", new Vector3(-8f, 0f, -6f), Vector3.one, false);
+        GameObject trap = Block("Trap Floor", new Vector3(-8f, 0f, -6f), Vector3.one, false);
         Animate(trap, "trapfloor_open", 1f, false);
         Sound(trap, "trapfloor_creak", 1f);
         trap.AddComponent<TrapFloor>();
@@ -134,7 +134,7 @@ public static partial class Scenes
         Sound(swarm, "bat_flutter", 0.5f);
         swarm.AddComponent<BatSounder>();
 
-        GameObject tipping = BossBlock("Tipping Floor", new Vector3(-10f, 0f, 0f), new Vector3(3f, 0.2f, 3f), false);
+        GameObject tipping = Block("Tipping Floor", new Vector3(-10f, 0f, 0f), new Vector3(3f, 0.2f, 3f), false);
         tipping.AddComponent<Rigidbody>().useGravity = false;
         Sound(tipping, "tipping_creak", 2f).loop = true;
         tipping.AddComponent<RotationSpring>();
@@ -173,7 +173,7 @@ public static partial class Scenes
         batShadow.AddComponent<JailerShadowRotationLock>().body = bat.transform;
         for (int i = 1; i <= 2; i++)
         {
-            BossBlock("Bat Trigger " + i, new Vector3(4f + i * 2f, 0.5f, 4f), Vector3.one, true).AddComponent<AreaTrigger>().target = bat.transform;
+            Block("Bat Trigger " + i, new Vector3(4f + i * 2f, 0.5f, 4f), Vector3.one, true).AddComponent<AreaTrigger>().target = bat.transform;
         }
     }
 
@@ -181,13 +181,13 @@ public static partial class Scenes
     // jump button, and a picture shown at the second contact that holds the ball until it is tapped.
     static void Guidance()
     {
-        BossBlock("Guidance Tilt", new Vector3(0f, 0.5f, 1.5f), Vector3.one, true).AddComponent<GuidanceText>().text = "guidance_tilt";
-        GuidanceText jumpText = BossBlock("Guidance Jump", new Vector3(2f, 0.5f, -1f), Vector3.one, true).AddComponent<GuidanceText>();
+        Block("Guidance Tilt", new Vector3(0f, 0.5f, 1.5f), Vector3.one, true).AddComponent<GuidanceText>().text = "guidance_tilt";
+        GuidanceText jumpText = Block("Guidance Jump", new Vector3(2f, 0.5f, -1f), Vector3.one, true).AddComponent<GuidanceText>();
         jumpText.text = "guidance_jump";
         jumpText.stayWithTheBall = true;
         jumpText.hilightJumpButton = true;
         jumpText.stayUpAfterPlayerLeftSeconds = 0f;
-        GuidanceGraphic graphic = BossBlock("Guidance Picture", new Vector3(-2f, 0.5f, -1f), Vector3.one, true).AddComponent<GuidanceGraphic>();
+        GuidanceGraphic graphic = Block("Guidance Picture", new Vector3(-2f, 0.5f, -1f), Vector3.one, true).AddComponent<GuidanceGraphic>();
         graphic.texture = Tex("guidance_picture", 256, 128);
         graphic.collisionsUntilShown = 1;
     }
@@ -195,7 +195,7 @@ public static partial class Scenes
     // Entering "Secret Area" fades "Secret Roof" out and opens "Secret Exit"; leaving fades it back and closes the exit.
     static void SecretRoom()
     {
-        SecretArea secret = Add<SecretArea>(BossBlock("Secret Area", new Vector3(10f, 0.5f, 8f), new Vector3(4f, 2f, 4f), true));
+        SecretArea secret = Add<SecretArea>(Block("Secret Area", new Vector3(10f, 0.5f, 8f), new Vector3(4f, 2f, 4f), true));
         GameObject roof = Thing("Secret Roof", 10f, 2f, 8f);
         roof.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
         secret.roof = new GameObject[] { roof };

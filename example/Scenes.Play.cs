@@ -26,7 +26,7 @@ public static partial class Scenes
         pour.liquid.SetActive(false);
         PlayStuff(parent, "Pumpkin", OtherStuff.Type.Pumpkin, new Vector3(-2f, 0.5f, 5f), "").GetComponent<OtherStuff>().triggerWhenCollected = bottle;
 
-        GameObject checkpoint = BossBlock("Checkpoint", new Vector3(0f, 0f, 10f), Vector3.one, true, parent);
+        GameObject checkpoint = Block("Checkpoint", new Vector3(0f, 0f, 10f), Vector3.one, true, parent);
         checkpoint.AddComponent<MeshRenderer>();
         Checkpoint point = Add<Checkpoint>(checkpoint);
         point.torch = Child("Torch", checkpoint);
@@ -36,8 +36,8 @@ public static partial class Scenes
         torch.blue = Child("blue flame", point.torch);
         torch.blue.AddComponent<ParticleSystem>();
 
-        BossBlock("Spikes", new Vector3(0f, 0.5f, 13f), Vector3.one, true, parent).AddComponent<DeadlyObject>().survivableWithPowerup = true;
-        BossBlock("Death Zone", new Vector3(0f, -5f, 15f), new Vector3(20f, 1f, 4f), true, parent).AddComponent<DeathZone>();
+        Block("Spikes", new Vector3(0f, 0.5f, 13f), Vector3.one, true, parent).AddComponent<DeadlyObject>().survivableWithPowerup = true;
+        Block("Death Zone", new Vector3(0f, -5f, 15f), new Vector3(20f, 1f, 4f), true, parent).AddComponent<DeathZone>();
 
         GameObject name = Child("Level Name", GameObject.Find("Main Camera").GetComponentInChildren<Camera>().gameObject);
         Animate(name, "levelname_fade", 3f, false);
@@ -68,7 +68,7 @@ public static partial class Scenes
         coin.transform.position = position;
         Animate(coin, "coin_idle", 1f, false).clip.wrapMode = WrapMode.Loop;
         coin.animation.AddClip(new AnimationClip { name = "coin_collected", length = 0.5f }, "coin_collected");
-        GameObject body = BossBlock("coin", Vector3.zero, Vector3.one, true, coin.transform);
+        GameObject body = Block("coin", Vector3.zero, Vector3.one, true, coin.transform);
         body.AddComponent<AudioSource>().clip = Clip("coin_pickup", 0.5f);
         body.audio.playOnAwake = false;
         body.AddComponent<Coin>();
@@ -89,7 +89,7 @@ public static partial class Scenes
             holder.animation.AddClip(new AnimationClip { name = collectedClip, length = 0.5f }, collectedClip);
             holder.AddComponent<OtherStuffDestroyer>();
         }
-        GameObject body = BossBlock(name.ToLower(), Vector3.zero, Vector3.one, true, holder.transform);
+        GameObject body = Block(name.ToLower(), Vector3.zero, Vector3.one, true, holder.transform);
         OtherStuff stuff = body.AddComponent<OtherStuff>();
         stuff.stuffType = type;
         stuff.collectionAnimationName = collectedClip;

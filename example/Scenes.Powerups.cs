@@ -19,7 +19,7 @@ public static partial class Scenes
         Pickup("BigJump Pickup", PowerupSystem.PowerupType.PUT_BigJump, true, new Vector3(4f, 0.5f, 5f), ghost, effect);
         Pickup("ZeroGravity Pickup", PowerupSystem.PowerupType.PUT_ZeroGravity, false, new Vector3(-4f, 0.5f, 5f), ghost, effect);
 
-        BossBlock("Powerup Floor", new Vector3(4f, -0.5f, 6f), new Vector3(4f, 1f, 14f), false);
+        Block("Powerup Floor", new Vector3(4f, -0.5f, 6f), new Vector3(4f, 1f, 14f), false);
 
         GameObject broken = new GameObject("Broken Wall");
         Child("pieces", broken).AddComponent<MeshRenderer>();
@@ -29,15 +29,15 @@ public static partial class Scenes
         Wall breakable = wall.AddComponent<Wall>();
         breakable.brokenVersion = StandIn.MakePrefab(broken);
         breakable.crushEffect = Effect("wall crush effect");
-        BossBlock("WallCollider", Vector3.zero, new Vector3(3f, 2f, 0.5f), false, wall.transform).tag = "WallCollider";
+        Block("WallCollider", Vector3.zero, new Vector3(3f, 2f, 0.5f), false, wall.transform).tag = "WallCollider";
 
-        GameObject spikes = BossBlock("Spike Trap", new Vector3(4f, 0.25f, 11f), new Vector3(1f, 0.5f, 1f), true);
+        GameObject spikes = Block("Spike Trap", new Vector3(4f, 0.25f, 11f), new Vector3(1f, 0.5f, 1f), true);
         spikes.AddComponent<DeadlyObject>().survivableWithPowerup = true;
     }
 
     static void Pickup(string name, PowerupSystem.PowerupType type, bool respawns, Vector3 position, PowerupGhost ghost, GameObject effect)
     {
-        GameObject go = BossBlock(name, position, Vector3.one, true);
+        GameObject go = Block(name, position, Vector3.one, true);
         Child("mesh", go).AddComponent<MeshRenderer>();
         CollectiblePowerup pickup = go.AddComponent<CollectiblePowerup>();
         pickup.type = type;
@@ -68,7 +68,7 @@ public static partial class Scenes
     {
         GameObject stand = new GameObject("Powerup Shop Stand");
         stand.transform.position = new Vector3(4f, 0.5f, 2f);
-        GameObject go = BossBlock("Powerup Shop", Vector3.zero, new Vector3(2f, 2f, 2f), true, stand.transform);
+        GameObject go = Block("Powerup Shop", Vector3.zero, new Vector3(2f, 2f, 2f), true, stand.transform);
         go.AddComponent<AudioSource>().playOnAwake = false;
         Camera camera = Child("Shop Camera", stand).AddComponent<Camera>();
         camera.enabled = false;

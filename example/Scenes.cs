@@ -230,7 +230,7 @@ public static partial class Scenes
         GameObject gate = new GameObject(changesToLevel == "" ? "Exit Gate" : "Gate " + changesToLevel);
         gate.transform.position = position;
         Animate(gate, "gateroll", 1f, false);
-        GameObject trigger = BossBlock("Portal", Vector3.zero, new Vector3(2f, 2f, 0.5f), true, gate.transform);
+        GameObject trigger = Block("Portal", Vector3.zero, new Vector3(2f, 2f, 0.5f), true, gate.transform);
         Portal portal = trigger.AddComponent<Portal>();
         portal.changesToLevel = changesToLevel;
         portal.passTrigger = trigger.collider;
@@ -292,7 +292,7 @@ public static partial class Scenes
     }
 
     // A box collider object (a trigger when asked) at a position in its parent, if it has one.
-    static GameObject BossBlock(string name, Vector3 position, Vector3 size, bool trigger, Transform parent = null)
+    static GameObject Block(string name, Vector3 position, Vector3 size, bool trigger, Transform parent = null)
     {
         GameObject go = new GameObject(name);
         go.transform.parent = parent;

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +39,58 @@ public abstract class Fixture : IDisposable
             StandIn.Execute(command);
         }
         return output.ToString().Substring(from);
+    }
+
+    // A new player (set up as given) goes from the main menu through the intro comic into Level1's camera intro.
+    protected void EnterLevel1(Action setup = null)
+    {
+        Start();
+        setup?.Invoke();
+        Run("click playButton", "frames 5", "key Space", "frames 5");
+        Assert.Equal("Level1", Application.loadedLevelName);
+    }
+
+    // Then skips the intro and runs past the countdown, whose texts it reads.
+    protected void PlayLevel1(Action setup = null)
+    {
+        EnterLevel1(setup);
+        Run("key Space", "frames 100");
+        FloatingTexts();
+        Assert.True(Level.Current.gravityController.enabled);
+    }
+
+    // Answers the parental gate shown on screen with the product it asks for, plus wrongBy.
+    protected void AnswerParentalGate(int wrongBy = 0)
+    {
+        Match m = Regex.Match(Run("gui"), @"What is (\d+) x (\d+)\?");
+        Run("type answerField " + (int.Parse(m.Groups[1].Value) * int.Parse(m.Groups[2].Value) + wrongBy), "frames 1", "click okButton", "frames 2");
+    }
+
+    // Runs frames and returns the floating texts shown since the last call and floating when read, in order.
+    protected List<FloatingText> FloatingTexts(int frames = 0)
+    {
+        List<FloatingText> texts = new List<FloatingText>();
+        for (int i = 0; i <= frames; i++)
+        {
+            for (GameObject go; (go = GameObject.Find("FloatingText(Clone)")) != null; go.name = "read")
+            {
+                if (go.animation.isPlaying)
+                {
+                    texts.Add(go.GetComponent<FloatingText>());
+                }
+            }
+            if (i < frames)
+            {
+                Run("frames 1");
+            }
+        }
+        return texts;
+    }
+
+    // The words of those texts.
+    protected List<string> TextsShownIn(int frames)
+    {
+        return FloatingTexts(frames).Select(t => t.GetComponentInChildren<TextMesh>().text).ToList();
     }
 
     protected static Game Game

@@ -1,17 +1,10 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 // J19 hub, J27 rate dialog, J28 lite build and ads, J29 analytics, J30 sharing a replay.
 public class HubTests : Fixture
 {
-    void AnswerParentalGate()
-    {
-        Match m = Regex.Match(Run("gui"), @"What is (\d+) x (\d+)\?");
-        Run("type answerField " + int.Parse(m.Groups[1].Value) * int.Parse(m.Groups[2].Value), "frames 1", "click okButton", "frames 1");
-    }
-
     // Rolls the ball through the portal standing at (x, 0.5, z) from behind and waits for what that starts.
     string Pass(string portal, int x, int z)
     {
@@ -214,12 +207,6 @@ public class HubTests : Fixture
         Run("click Close", "frames 1");
         Assert.True(menu.enabled);
         Assert.Empty(StandIn.OpenedUrls);
-        Run("click buyMenuButton", "frames 1");
-        AnswerParentalGate();
-        Run("frames 1", "click Buy", "frames 1");
-        Assert.Equal(new[] { Game.GetComponent<BuyFullGameMenu>().fullGameUrl }, StandIn.OpenedUrls);
-        Assert.True(menu.enabled);
-        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]

@@ -7,11 +7,12 @@ using Xunit;
 // J20 rescues, J21 switches and moving parts, J22 guidance, J23 secret areas, J31 look and feel: the "Mechanics" level.
 public class MechanicsTests : Fixture
 {
-    // Starts with the debug features, jumps to the Mechanics level and waits out its 3-2-1 countdown.
+    // Starts with the debug features, jumps to the Mechanics level and waits out its 3-2-1 countdown, whose texts it reads.
     void EnterMechanics()
     {
         Start("--debug");
         Run("click settingsButton", "frames 2", "click Jump to level", "frames 1", "click Mechanics", "frames 100");
+        FloatingTexts();
     }
 
     string Get(string what)
@@ -27,22 +28,6 @@ public class MechanicsTests : Fixture
     static Animation Anim(string name)
     {
         return GameObject.Find(name).animation;
-    }
-
-    // Renames the floating texts shown so far, so that NewText finds the next one shown.
-    static void ForgetShownTexts()
-    {
-        GameObject go;
-        while ((go = GameObject.Find("FloatingText(Clone)")) != null)
-        {
-            go.name = "FloatingText shown before";
-        }
-    }
-
-    static FloatingText NewText()
-    {
-        GameObject go = GameObject.Find("FloatingText(Clone)");
-        return go ? go.GetComponent<FloatingText>() : null;
     }
 
     static float FloatSpeed(FloatingText text)
@@ -289,9 +274,8 @@ public class MechanicsTests : Fixture
     public void GuidanceTextFloatsUpOnContactAndDownASecondAfterTheBallLeaves()
     {
         EnterMechanics();
-        ForgetShownTexts();
         Run("contact ball \"Guidance Tilt\"", "frames 1");
-        FloatingText text = NewText();
+        FloatingText text = FloatingTexts().Single();
         Assert.Equal("Tilt to roll the ball", text.GetComponentInChildren<TextMesh>().text);
         Assert.True(text.animation.IsPlaying("guidance_text_notvanish"));
         Assert.Equal(1f, FloatSpeed(text));
@@ -300,19 +284,17 @@ public class MechanicsTests : Fixture
         Run("frames 10");
         Assert.Equal(-1f, FloatSpeed(text));
 
-        ForgetShownTexts();
         Run("contact ball \"Guidance Tilt\"", "frames 1");
         Assert.Equal(1f, FloatSpeed(text));
-        Assert.Null(NewText());
+        Assert.Empty(FloatingTexts());
     }
 
     [Fact]
     public void GuidanceTextCanFollowTheBallLightTheJumpButtonAndGoAtOnceOrEvenWhileInside()
     {
         EnterMechanics();
-        ForgetShownTexts();
         Run("contact ball \"Guidance Jump\"", "frames 1");
-        FloatingText text = NewText();
+        FloatingText text = FloatingTexts().Single();
         Assert.True(PowerupSystem.Singleton.HilightJumpButton);
         Run("move ball 2 0.5 1", "frames 1");
         Assert.Equal(new Vector3(2f, 0.5f, 1f), text.transform.position);
@@ -320,9 +302,8 @@ public class MechanicsTests : Fixture
         Assert.False(PowerupSystem.Singleton.HilightJumpButton);
         Assert.Equal(-1f, FloatSpeed(text));
 
-        ForgetShownTexts();
         Run("set \"Guidance Tilt\" GuidanceText.stayUpWhileInside false", "contact ball \"Guidance Tilt\"", "frames 25");
-        FloatingText tilt = NewText();
+        FloatingText tilt = FloatingTexts().Single();
         Assert.Equal(1f, FloatSpeed(tilt));
         Run("frames 10");
         Assert.Equal(-1f, FloatSpeed(tilt));
@@ -358,17 +339,15 @@ public class MechanicsTests : Fixture
     public void SecretAreaIsFoundOnceCountedAndRememberedAfterARestart()
     {
         EnterMechanics();
-        ForgetShownTexts();
         Assert.Contains("Secrets found: 1", Run("contact ball \"Secret Area\"", "frames 1"));
-        Assert.Equal("Secret area found!", NewText().GetComponentInChildren<TextMesh>().text);
+        Assert.Equal(new[] { "Secret area found!" }, TextsShownIn(0));
         Assert.Contains("discoverySound", AudioSource.OneShots);
         Run("quit");
 
         EnterMechanics();
         Assert.Equal(new[] { "Secret Area" }, Game.CurrentPlayer.SecretAreaFoundList);
-        ForgetShownTexts();
         Assert.DoesNotContain("Secrets found", Run("contact ball \"Secret Area\"", "frames 1"));
-        Assert.Null(NewText());
+        Assert.Empty(FloatingTexts());
         Assert.True(Anim("Secret Exit").IsPlaying("open"));
     }
 

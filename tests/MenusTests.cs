@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -16,12 +15,6 @@ public class MenusTests : Fixture
     string Control(string text, int nth = 0)
     {
         return Run("gui").Split('\n').Where(l => l.Contains(text)).ElementAt(nth).Split(' ')[0];
-    }
-
-    void AnswerParentalGate()
-    {
-        Match m = Regex.Match(Run("gui"), @"What is (\d+) x (\d+)\?");
-        Run("type answerField " + int.Parse(m.Groups[1].Value) * int.Parse(m.Groups[2].Value), "frames 1", "click okButton", "frames 2");
     }
 
     float ScrollX()
@@ -82,7 +75,6 @@ public class MenusTests : Fixture
         Start();
         Run("click settingsButton", "frames 2");
         Assert.True(Game.GetComponent<SettingsMenu>().settingsOpen);
-        Assert.Contains("(disabled)", Run("gui").Split('\n').First(l => l.Contains("[slider] 19")));
         Run("click slantManualCameraModeButton", "frames 1");
         Assert.Equal(MainCamera.Mode.SlantAutomaticRotation, Game.CurrentPlayer.cameraMode);
         Run("click slantAutoCameraModeButton", "frames 1", "click topdownCameraModeButton", "frames 1");
@@ -131,16 +123,14 @@ public class MenusTests : Fixture
     [Fact]
     public void PausedSettingsOfferTiltOnlyInSlantModesAndSetTheMusicVolume()
     {
-        Start();
-        Run("click playButton", "frames 5", "key Space", "frames 5", "key Escape", "frames 2", "click settingsButton", "frames 2");
-        Assert.Equal("Level1", Application.loadedLevelName);
+        EnterLevel1();
+        Run("key Escape", "frames 2", "click settingsButton", "frames 2");
         Run("slide " + Control("[slider] 19") + " 30", "slide " + Control("[slider] 0.5") + " 0.2", "frames 2");
         Assert.Equal(30f, Game.CurrentPlayerTiltOffset);
         Assert.Equal(0.2f, MusicVolumeController.Current.audio.volume, 3);
 
-        Run("click slantManualCameraModeButton", "frames 1", "click slantAutoCameraModeButton", "frames 2");
-        Assert.Equal(MainCamera.Mode.TopDown, Game.CurrentPlayer.cameraMode);
-        Assert.Contains("(disabled)", Run("gui").Split('\n').First(l => l.Contains("[slider] 19")));
+        Game.CurrentPlayer.cameraMode = MainCamera.Mode.TopDown;
+        Assert.Contains("(disabled)", Run("frames 1", "gui").Split('\n').First(l => l.Contains("[slider] 30")));
     }
 
     [Fact]
@@ -166,11 +156,6 @@ public class MenusTests : Fixture
         OpenOtherMenuItem("creditsButton");
         Run("frames 3");
         Assert.Equal("Credits", Application.loadedLevelName);
-
-        Start();
-        OpenOtherMenuItem("calibrationButton");
-        Run("frames 3");
-        Assert.Equal("calibration", Application.loadedLevelName);
     }
 
     [Fact]

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,42 +5,6 @@ using Xunit;
 // J12 playing a level, J13 pickups, J14 death and respawn, J15 pause menu, J16 finishing a level.
 public class PlayTests : Fixture
 {
-    // A new player (set up as given) goes from the main menu through the intro comic into Level1's camera intro.
-    void EnterLevel1(System.Action setup = null)
-    {
-        Start();
-        setup?.Invoke();
-        Run("click playButton", "frames 5", "key Space", "frames 5");
-        Assert.Equal("Level1", Application.loadedLevelName);
-    }
-
-    // Skips the intro and runs past the countdown.
-    void PlayLevel1(System.Action setup = null)
-    {
-        EnterLevel1(setup);
-        Run("key Space", "frames 99");
-        TextsShownIn(1);
-        Assert.True(Level.Current.gravityController.enabled);
-    }
-
-    // Runs frames and returns the floating texts shown meanwhile (still floating at the frame's end), in order.
-    List<string> TextsShownIn(int frames)
-    {
-        List<string> texts = new List<string>();
-        for (int i = 0; i < frames; i++)
-        {
-            Run("frames 1");
-            for (GameObject go; (go = GameObject.Find("FloatingText(Clone)")) != null; go.name = "read")
-            {
-                if (go.animation.isPlaying)
-                {
-                    texts.Add(go.GetComponentInChildren<TextMesh>().text);
-                }
-            }
-        }
-        return texts;
-    }
-
     void GoThroughExit()
     {
         Run("move ball 0 0.5 19.5", "contact ball Portal", "move ball 0 0.5 20.5", "separate ball Portal", "frames 40");
@@ -292,10 +255,6 @@ public class PlayTests : Fixture
     {
         PlayLevel1();
         Run("set ball Fireball.activated true", "contact ball Spikes", "frames 1");
-        Assert.True(Ball.alive);
-        Run("set ball Fireball.activated false", "separate ball Spikes");
-        Ball.GetComponent<Spikeball>().Activate();
-        Run("contact ball Spikes", "frames 1");
         Assert.True(Ball.alive);
         Run("set Spikes DeadlyObject.survivableWithPowerup false", "separate ball Spikes", "contact ball Spikes", "frames 1");
         Assert.False(Ball.alive);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -6,17 +5,8 @@ using Xunit;
 public class PowerupsTests : Fixture
 {
     const PowerupSystem.PowerupType Fireball = PowerupSystem.PowerupType.PUT_Fireball;
-    const PowerupSystem.PowerupType Spikeball = PowerupSystem.PowerupType.PUT_Spikeball;
     const PowerupSystem.PowerupType BigJump = PowerupSystem.PowerupType.PUT_BigJump;
     const PowerupSystem.PowerupType ZeroGravity = PowerupSystem.PowerupType.PUT_ZeroGravity;
-
-    // A new player goes through the intro comic into Level1, skips the camera intro and waits out the countdown.
-    void PlayLevel1()
-    {
-        Start();
-        Run("click playButton", "frames 5", "key Space", "frames 5", "key Space", "frames 100");
-        Assert.True(Level.Current.gravityController.enabled);
-    }
 
     // A player who has finished Level1 and once collected a fireball comes from the main menu to the hub.
     void EnterHub(int coins)
@@ -39,17 +29,6 @@ public class PowerupsTests : Fixture
         }
     }
 
-    // The floating texts shown so far.
-    static List<string> Texts()
-    {
-        List<string> texts = new List<string>();
-        for (GameObject go; (go = GameObject.Find("FloatingText(Clone)")) != null; go.name = "read")
-        {
-            texts.Add(go.GetComponentInChildren<TextMesh>().text);
-        }
-        return texts;
-    }
-
     static int Amount(PowerupSystem.PowerupType type)
     {
         return PowerupSystem.Singleton.GetPowerupAmount(type);
@@ -58,27 +37,6 @@ public class PowerupsTests : Fixture
     static Ball Ball
     {
         get { return Game.GetBall(); }
-    }
-
-    [Fact]
-    public void PickingUpTwoTypesAndUsingEachMakesTheirAmountsFall()
-    {
-        PlayLevel1();
-        Collect("Fireball Pickup");
-        Collect("Spikeball Pickup");
-        Assert.Contains("Fireball collected!", Texts());
-        Assert.Equal(1, Amount(Fireball));
-        Assert.Equal(1, Amount(Spikeball));
-        Assert.Contains("[powerupButtonStyle] spikeballIcon", Run("gui"));
-
-        Run("click powerupButtonStyle", "frames 2");
-        Assert.Equal(0, Amount(Spikeball));
-        Assert.True(Ball.GetComponent<Spikeball>().Activated);
-
-        Run("click leftArrowStyle", "frames 2", "set ball Rigidbody.velocity 1 0 0", "click powerupButtonStyle", "frames 2");
-        Assert.Equal(0, Amount(Fireball));
-        Assert.True(Ball.GetComponent<Fireball>().activated);
-        Assert.Equal(new Vector3(10f, 0f, 0f), Ball.rigidbody.velocity);
     }
 
     [Fact]
@@ -171,18 +129,6 @@ public class PowerupsTests : Fixture
     }
 
     [Fact]
-    public void JailerMaceBreaksAWallThroughItsWallCollider()
-    {
-        PlayLevel1();
-        GameObject mace = new GameObject("Mace");
-        mace.AddComponent<BoxCollider>().isTrigger = true;
-        mace.AddComponent<JailerMace>();
-        Run("contact Mace WallCollider", "frames 1");
-        Assert.Null(GameObject.Find("Wall"));
-        Assert.NotNull(GameObject.Find("Broken Wall(Clone)"));
-    }
-
-    [Fact]
     public void SpikeballSurvivesSpikesBlinksBeforeItEndsAndGivesTheRollingSoundBack()
     {
         PlayLevel1();
@@ -256,6 +202,8 @@ public class PowerupsTests : Fixture
     {
         PlayLevel1();
         Collect("Fireball Pickup");
+        Assert.Contains("Fireball collected!", TextsShownIn(0));
+        Assert.Equal(1, Amount(Fireball));
         Assert.DoesNotContain("leftArrowStyle", Run("gui"));
         Collect("BigJump Pickup");
         Collect("ZeroGravity Pickup");

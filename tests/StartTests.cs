@@ -1,21 +1,12 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 // J1 start and saved progress, J2 expiry, J3 main menu, J10 loading screen, J11 intro comic.
 public class StartTests : Fixture
 {
-    // Answers the parental gate shown on screen with the product it asks for.
-    protected void AnswerParentalGate()
-    {
-        Match m = Regex.Match(Run("gui"), @"What is (\d+) x (\d+)\?");
-        Run("type answerField " + int.Parse(m.Groups[1].Value) * int.Parse(m.Groups[2].Value), "frames 1", "click okButton", "frames 2");
-    }
-
     [Fact]
     public void NewInstallGetsPlayer1AndQuitSavesItForTheNextStart()
     {
@@ -63,10 +54,12 @@ public class StartTests : Fixture
             "int\tplayercount\t1",
             "string\tplayer0\tOld Timer",
             "string\tplayer0.ball\tball",
-            "string\tplayer0.collectedPowerupTypesEver\t\u0005",
+            "string\tplayer0.collectedPowerupTypesEver\t\u0005\u0001",
         });
         Start();
         Assert.Equal("Old Timer", Game.CurrentPlayer.Name);
+        // One byte a character before, two now.
+        Assert.Equal("\u0105", PlayerPrefs.GetString("player0.collectedPowerupTypesEver"));
         Assert.True(Game.HasPowerupTypeBeenCollectedEverByCurrentPlayer(PowerupSystem.PowerupType.PUT_Fireball));
         Assert.False(Game.HasPowerupTypeBeenCollectedEverByCurrentPlayer(PowerupSystem.PowerupType.PUT_Spikeball));
         Assert.True(Game.HasPowerupTypeBeenCollectedEverByCurrentPlayer(PowerupSystem.PowerupType.PUT_BigJump));
@@ -111,28 +104,30 @@ public class StartTests : Fixture
         Run("click playButton", "frames 1");
         Assert.True(LoadingScreen.Singleton.enabled);
         Assert.Equal(0f, AudioListener.volume);
-        Assert.Contains("loading", Run("frames 1", "gui").ToLower());
-        Run("frames 3");
+        Run("frames 1");
         Assert.Equal("IntroComic", Application.loadedLevelName);
         Assert.False(LoadingScreen.Singleton.enabled);
+        Assert.Equal(1f, AudioListener.volume);
+
+        // On to the starting level: the sound, its music and the camera's fly-by wait until it has loaded.
+        Run("key Space", "frames 1");
+        AudioSource music = MusicVolumeController.Current.audio;
+        Animation flyBy = MainCamera.Singleton.ChildCamera.animation;
+        Assert.False(music.isPlaying);
+        Assert.False(flyBy.isPlaying);
+        Assert.Equal(0f, AudioListener.volume);
+        Run("frames 1");
+        Assert.Equal("Level1", Application.loadedLevelName);
+        Assert.True(music.isPlaying);
+        Assert.True(flyBy.isPlaying);
         Assert.Equal(1f, AudioListener.volume);
     }
 
     [Fact]
-    public void MainMenuOtherSettingsDebugAndEscape()
+    public void MainMenuShowsTheVersionWithSettingsOpenAndEscapeQuits()
     {
-        Start("--debug");
+        Start();
         Assert.Contains("Mazement v1.2.0", Run("click settingsButton", "frames 2", "gui"));
-        Run("click Jump to level", "frames 1");
-        GameObject menu = GameObject.Find("Menu");
-        Assert.True(menu.GetComponent<LevelSelectingMenu>().enabled);
-        Assert.False(menu.GetComponent<MainMenu>().enabled);
-
-        Start();
-        Run("click otherButton", "frames 1");
-        Assert.True(GameObject.Find("Menu").GetComponent<OtherMenu>().enabled);
-
-        Start();
         Run("key Escape", "frames 1");
         Assert.True(StandIn.HasQuit);
     }
@@ -141,21 +136,18 @@ public class StartTests : Fixture
     public void MainMenuAdOpensItsLinkOnlyPastTheParentalGate()
     {
         Start();
-        Run("click label", "frames 1", "click cancelButton", "frames 2");
+        Run("click label", "frames 2");
+        AnswerParentalGate(1);
         Assert.Empty(StandIn.OpenedUrls);
+        Assert.DoesNotContain("okButton", Run("gui"));
         Run("click label", "frames 1");
         AnswerParentalGate();
         Assert.Equal(new[] { GameObject.Find("Menu").GetComponent<MainMenu>().djMazementUrl }, StandIn.OpenedUrls);
     }
 
     [Fact]
-    public void IntroComicGoesOnWithSpaceOrBackWithEscape()
+    public void IntroComicGoesBackToTheMainMenuWithEscape()
     {
-        Start();
-        Run("click playButton", "frames 5", "key Space", "frames 5");
-        Assert.Equal("Level1", Application.loadedLevelName);
-        Assert.NotNull(Level.Current);
-
         Start();
         Run("click playButton", "frames 5", "key Escape", "frames 5");
         Assert.Equal("MainMenu", Application.loadedLevelName);

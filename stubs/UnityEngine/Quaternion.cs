@@ -24,7 +24,9 @@ namespace UnityEngine
             {
                 double m12 = 2.0 * ((double)y * z - (double)w * x), m10 = 2.0 * ((double)x * y + (double)w * z), m11 = 1 - 2.0 * ((double)x * x + (double)z * z);
                 // At a pitch of +-90 degrees the whole turn goes into y and z is 0, as in Unity.
-                double c = Math.Sqrt(m10 * m10 + m11 * m11), ex = c > 1e-4 ? Math.Atan2(-m12, c) * Mathf.Rad2Deg : Math.Sign(-m12) * 90.0, ez = c > 1e-4 ? Math.Atan2(m10, m11) * Mathf.Rad2Deg : 0;
+                double c = Math.Sqrt(m10 * m10 + m11 * m11);
+                bool pole = c <= 1e-4;
+                double ex = pole ? Math.Sign(-m12) * 90.0 : Math.Atan2(-m12, c) * Mathf.Rad2Deg, ez = pole ? 0 : Math.Atan2(m10, m11) * Mathf.Rad2Deg;
                 Quaternion r = this * Inverse(Euler((float)ex, 0, (float)ez));
                 return new Vector3(Wrap(ex), Wrap(2 * Math.Atan2(r.y, r.w) * Mathf.Rad2Deg), Wrap(ez));
             }

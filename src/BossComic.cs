@@ -15,6 +15,8 @@ public class BossComic : MonoBehaviour
     public AudioClip music;
     /// A temp rect used to catch tap events to skip this comic.
     private Rect tmpRect = new Rect();
+    /// Whether gravity control was on when this comic turned it off.
+    private bool gravityWasEnabled;
 	
     /** Cache stuff that we'll need during this comic, switch aspect used for it. */
     private void Start()
@@ -22,6 +24,7 @@ public class BossComic : MonoBehaviour
         Game.Singleton.GetBall().rigidbody.isKinematic = true;
         Level.Current.showStats = false;
         Level.Current.timerStopped = true;
+        gravityWasEnabled = Level.Current.gravityController.enabled;
         Level.Current.gravityController.enabled = false;
         carh.enabled = true;
         Game.Singleton.GetComponent<PauseMenu>().showPauseButton = false;
@@ -66,6 +69,7 @@ public class BossComic : MonoBehaviour
         Game.Singleton.GetBall().rigidbody.isKinematic = false;
         Level.Current.showStats = true;
         Level.Current.timerStopped = false;
+        Level.Current.gravityController.enabled = gravityWasEnabled;
         carh.enabled = false;
         // Deactivating the object stops its Update and OnGUI, so later taps do nothing.
         gameObject.SetActive(false);

@@ -25,7 +25,7 @@ public class BreakablePart : MonoBehaviour {
 		{
 			Instantiate(destroyEffect, transform.position, transform.rotation);
 			Destroy(gameObject);
-			if (!collision.rigidbody.isKinematic)
+			if (collision.rigidbody && !collision.rigidbody.isKinematic)
 			{
 				collision.rigidbody.velocity = new Vector3(collision.rigidbody.velocity.x * 0.8f, collision.rigidbody.velocity.y*0.8f, collision.rigidbody.velocity.z*0.8f);
 			}

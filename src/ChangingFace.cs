@@ -24,6 +24,7 @@ public class ChangingFace : MonoBehaviour
 	public void BallHasCollided()
 	{
 		showCollisionFace = true;
+		CancelInvoke();
 		Invoke("StopShowingCollisionFace", collisionFaceTime);
 	}
 

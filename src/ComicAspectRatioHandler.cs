@@ -103,7 +103,7 @@ public class ComicAspectRatioHandler : MonoBehaviour
 		if(Screen.width > camera.pixelWidth)
 		{
 			blackWidth = (Screen.width - camera.pixelWidth)/2 + 1;
-			Rect leftRect = new Rect(0, 0, blackWidth, Screen.width);
+			Rect leftRect = new Rect(0, 0, blackWidth, Screen.height);
 			GUI.DrawTexture(leftRect, black, ScaleMode.StretchToFill);
 	        Rect rightRect = new Rect(Screen.width-blackWidth, 0, blackWidth, Screen.height);
 			GUI.DrawTexture(rightRect, black, ScaleMode.StretchToFill);

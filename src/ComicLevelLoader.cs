@@ -11,7 +11,7 @@ public class ComicLevelLoader : MonoBehaviour
 
     void LateUpdate()
     {
-        if(Input.GetKeyDown(KeyCode.Space) || Input.touchCount > 0 || Input.GetMouseButtonDown(0))
+        if(Input.GetKeyDown(KeyCode.Space) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began) || Input.GetMouseButtonDown(0))
         {
             if(Game.Singleton.flurryEnabled)
                 FlurryAnalyticHandler.Singleton.LogEvent("Intro skips");

@@ -383,6 +383,8 @@ public class Game : MonoBehaviour
             totalCoinsInLevel = other.totalCoinsInLevel;
             powerupsCollected.UnionWith(other.powerupsCollected);
             rescuedFriendlies.UnionWith(other.rescuedFriendlies);
+            otherStuffCollected.UnionWith(other.otherStuffCollected);
+            otherStuffCollectedAmounts = new Dictionary<OtherStuff.Type, int>(other.otherStuffCollectedAmounts);
         }
     }
 
@@ -824,7 +826,8 @@ public class Game : MonoBehaviour
             Debug.Log("Game state was last saved with a different version ("+prevVersion+"), converting to current version ("+version+")");
             //we always should keep a way to convert between versions, for example if we save android with bigendian for eg.
             //and then we save ios in littleendian we need to convert the previous version to the then current version
-            if (prevVersion.CompareTo("1.1.1160") < 0)
+            Version prevVersionNumber;
+            if (!Version.TryParse(prevVersion, out prevVersionNumber) || prevVersionNumber < new Version(1, 1, 1160))
             {
                 Debug.Log("Converting earlier than 1.1.1160 collected powerup types byte format to current");
                 int playerCount = PlayerPrefs.GetInt("playercount");
@@ -1001,7 +1004,10 @@ public class Game : MonoBehaviour
             Vector3 position = GetBall().transform.position;
             Quaternion rotation = GetBall().transform.rotation;
             DestroyImmediate(GetBall().gameObject);
-            CreateBall(position, rotation);
+            if (BallIsEgg)
+                CreateEgg(position, rotation);
+            else
+                CreateBall(position, rotation);
             GetBall().collided = true;
         }
     }

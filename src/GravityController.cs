@@ -39,7 +39,7 @@ public class GravityController : MonoBehaviour
 	}
 
 	void Start() {
-		lowpassAcceleration = new Vector3(-Input.acceleration.y, Input.acceleration.z, Input.acceleration.x);
+		lowpassAcceleration = new Vector3(Input.acceleration.x, Input.acceleration.z, Input.acceleration.y);
 		joystickScript = GameObject.Find("Single Joystick").GetComponent<Joystick>();
 		Game.Singleton.FixedCameraRotation = (Game.Singleton.CurrentPlayer.cameraMode != MainCamera.Mode.VirtualJoystickControl) ? true: false;
 		

@@ -83,10 +83,13 @@ public class GuidanceText : MonoBehaviour {
             }
         }
 
-        if (hilightJumpButton)
-            PowerupSystem.Singleton.HilightJumpButton = false;
+        if (otherCollider.tag == "Player" || (otherCollider.transform.parent && otherCollider.transform.parent.tag == "Player"))
+        {
+            if (hilightJumpButton)
+                PowerupSystem.Singleton.HilightJumpButton = false;
 
-        inside = false;
+            inside = false;
+        }
 	}
 	
 	void Update() {

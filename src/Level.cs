@@ -323,9 +323,9 @@ public class Level : MonoBehaviour
 				currentTemp = Mathf.Max( 0, currentTemp - removed );
 				currentStats.otherStuffCollectedAmounts[stuffType] = Mathf.Max( 0, currentTemp );
 			}
-			Game.Singleton.SetCurrentPlayerOtherStuffAmount( stuffType, total - removed + currentTemp );
+			Game.Singleton.SetCurrentPlayerOtherStuffAmount( stuffType, total - removed - currentTemp );
 		} else if ( amount > total ) {
-			currentStats.otherStuffCollectedAmounts[stuffType] = amount;	
+			currentStats.otherStuffCollectedAmounts[stuffType] = amount - currentSaved;	
 		}
 	}
 	
@@ -364,7 +364,7 @@ public class Level : MonoBehaviour
 			}, false );
 		}
 		
-		if ( isLevelSelectionLevel && isCalibrationLevel && Game.Singleton )
+		if ( ( isLevelSelectionLevel || isCalibrationLevel ) && Game.Singleton )
 			Game.Singleton.SaveState();
 		m_current = null;
 	}

@@ -142,7 +142,7 @@ public class LevelEndScreen : MonoBehaviour {
 			}
 		}
 		else if(animationTimer >= delay) {
-			scale = Mathf.Lerp(animationStartScale, 1, animationTimer / (time + delay));
+			scale = Mathf.Lerp(animationStartScale, 1, (animationTimer - delay) / time);
 			GUIUtility.ScaleAroundPivot(Vector2.one * scale, center);
 		}
 		else {
@@ -173,9 +173,9 @@ public class LevelEndScreen : MonoBehaviour {
 			}
 		}
 		else if(animationTimer >= delay) {
-			alphaGuiColor.a = Mathf.Lerp(fadeStart, fadeEnd, animationTimer / (time + delay));
+			alphaGuiColor.a = Mathf.Lerp(fadeStart, fadeEnd, (animationTimer - delay) / time);
 			GUI.color = alphaGuiColor;
-			scale = Mathf.Lerp(animationStartScale, 1, animationTimer / (time + delay));
+			scale = Mathf.Lerp(animationStartScale, 1, (animationTimer - delay) / time);
 			GUIUtility.ScaleAroundPivot(Vector2.one * scale, center);
 		}
 		else {

@@ -270,7 +270,7 @@ public class MainCamera : MonoBehaviour
 		}
 		else if (state == State.MovingToNormalView)
 		{
-			if (Game.Singleton.CurrentPlayer.cameraMode == Mode.TopDown || !Game.Singleton.FixedCameraRotation)
+			if (Game.Singleton.CurrentPlayer.cameraMode == Mode.TopDown || Game.Singleton.CurrentPlayer.cameraMode == Mode.VirtualJoystickControl || !Game.Singleton.FixedCameraRotation)
 			{
 				targetPosition = Game.Singleton.GetBall().transform.position + Vector3.up * followDistance;
 			}

@@ -212,7 +212,10 @@ public class Portal : MonoBehaviour {
 			{
 				portalEffect.emit = false;
 				if (portalEffect.particleCount == 0)
+				{
+					levelChangeTimer = -1;
 					PortalEntered();
+				}
 			}
 		}
 	}

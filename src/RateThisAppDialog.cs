@@ -70,7 +70,9 @@ public class RateThisAppDialog : MonoBehaviour {
 		if (Game.Singleton.flurryEnabled) {
 			FlurryAnalyticHandler.Singleton.LogEvent("Rate this app dialog terminated", new System.Collections.Generic.Dictionary<string, string>() { { "method", "store opened" } }, false);
 		}
-		if (Game.Singleton.lite) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
+			Application.OpenURL(Game.Singleton.lite ? iosLiteUrl : iosFullUrl);
+		} else if (Game.Singleton.lite) {
 			Application.OpenURL(andLiteUrl);
 		} else {
 			Application.OpenURL(andFullUrl);

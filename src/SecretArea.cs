@@ -51,6 +51,7 @@ public class SecretArea : MonoBehaviour {
 	void Entered()
 	{
 		fadeOut = true;
+		fadeIn = false;
 		if (exit) {
 			exit.Open();
 		}
@@ -90,7 +91,7 @@ public class SecretArea : MonoBehaviour {
 			for (int i = 0; i < roofRenderers.Count; i++) {
 				Material[] roofMaterials = roofRenderers[i].materials;
 				for (int j = 0; j < roofMaterials.Length; j++) {
-					Material m = new Material(roofMaterials[j]);
+					Material m = roofMaterials[j];
 					m.shader = transparentShader;
 					m.color = Color.Lerp(new Color(1,1,1,1), new Color(1,1,1,0), t/fadeTime);
 					roofMaterials[j] = m;
@@ -112,7 +113,7 @@ public class SecretArea : MonoBehaviour {
 			for (int i = 0; i < roofRenderers.Count; i++) {
 				Material[] roofMaterials = roofRenderers[i].materials;
 				for (int j = 0; j < roofMaterials.Length; j++) {
-					Material m = new Material(roofMaterials[j]);
+					Material m = roofMaterials[j];
 					m.shader = transparentShader;
 					m.color = Color.Lerp(new Color(1,1,1,0), new Color(1,1,1,1), t/fadeTime);
 					roofMaterials[j] = m;				
@@ -128,7 +129,7 @@ public class SecretArea : MonoBehaviour {
 				for (int i = 0; i < roofRenderers.Count; i++) {
 					Material[] roofMaterials = roofRenderers[i].materials;
 					for (int k = 0; k < roofRenderers[i].materials.Length; k++) {
-						roofMaterials[k] = savedRoofMaterials[j];
+						roofMaterials[k] = new Material(savedRoofMaterials[j]);
 						j++;
 					}
 					roofRenderers[i].materials = roofMaterials;

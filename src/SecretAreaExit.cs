@@ -11,7 +11,7 @@ public class SecretAreaExit : MonoBehaviour {
 	}
 	
 	void Opened() {
-		if (animation.GetClip("beopen") && !animation.IsPlaying("beopen")) {
+		if (animation && animation.GetClip("beopen") && !animation.IsPlaying("beopen")) {
 			animation.Play("beopen");
 			animation.wrapMode = animation.clip.wrapMode;
 		}

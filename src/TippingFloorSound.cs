@@ -15,7 +15,7 @@ public class TippingFloorSound : MonoBehaviour {
 		angVelMag = rigidbody.angularVelocity.magnitude;
 		if (myAudio.isPlaying == false)
 		{
-			if (angVelMag > soundThresholdVelocity )
+			if (angVelMag > soundThresholdVelocity && Time.timeScale >= 0.1f)
 			{ 
 				myAudio.Play();
 			}

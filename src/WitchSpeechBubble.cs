@@ -28,6 +28,11 @@ public class WitchSpeechBubble : MonoBehaviour {
 		if (col.tag == "Player") {
 			if (Game.Singleton.BallIsEgg) {
 				fadeIn = true;
+				// A fade-out under way turns back from the alpha it has reached.
+				if (fadeOut) {
+					fadeOut = false;
+					t = fadeTime - t;
+				}
 				
 				if( null != audio )
 				{

@@ -1,6 +1,6 @@
 /*
  * Moves the worm to a random hole and gives it a random yaw. A hole is picked again while any
- * player-tagged collider lies within 0.8 units of it.
+ * player-tagged collider lies within 0.8 units of it, up to twenty tries a hole.
  */
 using UnityEngine;
 
@@ -13,6 +13,7 @@ public class Worm : MonoBehaviour {
 		
 		bool playerNear = false;
 		int r = 0;
+		int tries = 0;
 		
 		do {
 			
@@ -29,7 +30,7 @@ public class Worm : MonoBehaviour {
 				}
 			}
 			
-		} while (playerNear);
+		} while (playerNear && ++tries < holes.Length * 20);
 		
 		transform.eulerAngles = new Vector3(transform.eulerAngles.x, Random.Range(0f,360f), transform.eulerAngles.z);
 		

@@ -295,6 +295,7 @@ public class BossesTests : Fixture
     public void PyramidComicFreezesTheBallAndHidesTheHudBehindBlackBarsUntilATap()
     {
         Play("PyramidBoss");
+        GameObject comic = Find("Pyramid Comic");
         Assert.True(Ball.rigidbody.isKinematic);
         Assert.False(Level.Current.showStats);
         Assert.True(Level.Current.timerStopped);
@@ -312,6 +313,15 @@ public class BossesTests : Fixture
         Assert.True(Game.GetComponent<PauseMenu>().showPauseButton);
         Assert.Equal(new Rect(0, 0, 800, 480), Camera.main.pixelRect);
         Assert.Equal("level_music", Find("Music").audio.clip.name);
+
+        // A comic shown after the countdown gives gravity control back when it ends.
+        Run("frames 150");
+        Assert.True(Level.Current.gravityController.enabled);
+        ((GameObject)Object.Instantiate(comic)).SetActive(true);
+        Run("frames 1");
+        Assert.False(Level.Current.gravityController.enabled);
+        Run("key Space", "frames 1");
+        Assert.True(Level.Current.gravityController.enabled);
     }
 
     // Collects the witch's items by their names, as the ball or egg touches them.
@@ -439,5 +449,12 @@ public class BossesTests : Fixture
         Assert.Equal(1f, bubble.color.a);
         Run("separate egg \"Speech Zone\"", "frames 50");
         Assert.Equal(0f, bubble.color.a);
+        // Back in while it fades out, it turns back from there and stays shown.
+        Run("contact egg \"Speech Zone\"", "frames 50", "separate egg \"Speech Zone\"", "frames 15");
+        float fading = bubble.color.a;
+        Run("contact egg \"Speech Zone\"", "frames 1");
+        Assert.True(bubble.color.a > fading);
+        Run("frames 100");
+        Assert.Equal(1f, bubble.color.a);
     }
 }

@@ -141,6 +141,12 @@ public class HubTests : Fixture
         Pass("Portal", 0, 6);
         Run("click continueButtonStyle", "frames 20");
         Assert.False(rate.isOn);
+        // On an iPhone it opens the iOS store.
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        rate.iosFullUrl = "itms-apps://example/maze";
+        rate.Launch();
+        Run("frames 1", "click RatenowButtonStyle", "frames 1");
+        Assert.Equal(new[] { rate.andFullUrl, rate.iosFullUrl }, StandIn.OpenedUrls);
     }
 
     [Fact]

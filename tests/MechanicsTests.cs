@@ -268,6 +268,10 @@ public class MechanicsTests : Fixture
             holes.Add(worm.x);
         }
         Assert.Equal(new float[] { 8f, 12f }, holes.OrderBy(x => x));
+        // Its only hole by the ball, the worm still comes up there and the game goes on.
+        Find("Worm").GetComponent<Worm>().holes = new[] { Find("Worm Hole 2").transform };
+        Assert.True(System.Threading.Tasks.Task.Run(() => Run("send Worm NextHole")).Wait(5000));
+        Assert.Equal(10f, Find("Worm").transform.position.x);
     }
 
     [Fact]
@@ -372,6 +376,13 @@ public class MechanicsTests : Fixture
         Assert.Equal("Diffuse", roof.material.shader.name);
         Assert.Equal(1f, roof.material.color.a);
         Assert.Equal(1, PlayerPrefs.GetInt("achievements.secretsfound"));
+
+        // Back in while the roof fades in, it fades out and stays so; an exit without an animation opens without a fault.
+        Object.DestroyImmediate(exit);
+        string shown = Run("contact ball \"Secret Area\"", "frames 40", "separate ball \"Secret Area\"", "frames 10",
+            "contact ball \"Secret Area\"", "frames 60");
+        Assert.Equal(0f, roof.material.color.a);
+        Assert.DoesNotContain("Exception", shown);
     }
 
     [Fact]

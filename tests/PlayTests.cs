@@ -196,6 +196,16 @@ public class PlayTests : Fixture
         Assert.Equal("Level1", Application.loadedLevelName);
         Assert.Null(GameObject.Find("Pumpkin"));
         Assert.Null(GameObject.Find("Bottle"));
+        // Finishing again keeps what earlier visits collected.
+        GoThroughExit();
+        Assert.Equal(1, Game.StatsByCurrentPlayer("Level1").otherStuffCollectedAmounts[OtherStuff.Type.Pumpkin]);
+        Run("click retryButtonStyle", "frames 1", "click OK", "frames 5");
+        Assert.Null(GameObject.Find("Pumpkin"));
+        // A set amount counts the saved one: raised from 1 to 5, then lowered to 3 with 4 of them from this level.
+        Level.Current.SetCurrentOtherStuffAmount(OtherStuff.Type.Pumpkin, 5);
+        Assert.Equal(5, Level.Current.GetCurrentOtherStuffAmount(OtherStuff.Type.Pumpkin));
+        Level.Current.SetCurrentOtherStuffAmount(OtherStuff.Type.Pumpkin, 3);
+        Assert.Equal(3, Level.Current.GetCurrentOtherStuffAmount(OtherStuff.Type.Pumpkin));
     }
 
     [Fact]

@@ -146,10 +146,16 @@ public class StartTests : Fixture
     }
 
     [Fact]
-    public void IntroComicGoesBackToTheMainMenuWithEscape()
+    public void IntroComicGoesBackToTheMainMenuWithEscapeAndSkipsOnlyOnANewTouch()
     {
         Start();
         Run("click playButton", "frames 5", "key Escape", "frames 5");
         Assert.Equal("MainMenu", Application.loadedLevelName);
+        // A finger already resting on the screen does not skip it; a new touch does, once.
+        Run("touch 400 240 began", "click playButton", "frames 5");
+        Assert.Equal("IntroComic", Application.loadedLevelName);
+        string shown = Run("touch 400 240 ended", "frames 1", "touch 400 240 began", "frames 5");
+        Assert.Equal("Level1", Application.loadedLevelName);
+        Assert.Single(shown.Split('\n'), l => l.Contains("Intro skips"));
     }
 }

@@ -64,10 +64,11 @@ public class GuidanceText : MonoBehaviour {
 	
 	void CollisionOrTriggerExited(Collider otherCollider) {
 		Debug.Log("GuidanceText CollisionOrTriggerExited");
+        bool isPlayer = otherCollider.tag == "Player" || (otherCollider.transform.parent && otherCollider.transform.parent.tag == "Player");
 
         if (stayUpWhileInside)
         {
-            if (otherCollider.tag == "Player" || (otherCollider.transform.parent && otherCollider.transform.parent.tag == "Player"))
+            if (isPlayer)
             {
                 if (theText)
                 {
@@ -83,7 +84,7 @@ public class GuidanceText : MonoBehaviour {
             }
         }
 
-        if (otherCollider.tag == "Player" || (otherCollider.transform.parent && otherCollider.transform.parent.tag == "Player"))
+        if (isPlayer)
         {
             if (hilightJumpButton)
                 PowerupSystem.Singleton.HilightJumpButton = false;

@@ -1,5 +1,5 @@
-// The hub (J19): gates showing the saved stats, an exit needing finished levels, a tollbooth, a door opened by a
-// finished level and the lite ending's offer (J28); "Dungeons", a small second level that ends the lite game.
+// The hub: gates showing the saved stats, an exit needing finished levels, a tollbooth, a door opened by a
+// finished level and the lite ending's offer; "Dungeons", a small second level that ends the lite game.
 using UnityEngine;
 
 public static partial class Scenes

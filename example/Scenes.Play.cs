@@ -1,4 +1,4 @@
-// Playing a level (J12-J16): the starting level's pickups, checkpoint and dangers, the calibration level
+// Playing a level: the starting level's pickups, checkpoint and dangers, the calibration level
 // and the audio listener every level has.
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Powerups (J17) and the powerup shop (J18): the pickups, a floor, a breakable wall and a spike trap in the
+// Powerups and the powerup shop: the pickups, a floor, a breakable wall and a spike trap in the
 // starting level; the shop in the hub, whose stand shows once any powerup type was ever collected.
 using UnityEngine;
 

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J24 bosses (jailer, cube guards, pyramid, boss comics) and J25 the witch and the egg.
+// Bosses (jailer, cube guards, pyramid, boss comics) and the witch and the egg.
 public class BossesTests : Fixture
 {
     // Goes to a level through the debug "Jump to level" list, optionally in egg form.

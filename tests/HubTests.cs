@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J19 hub, J27 rate dialog, J28 lite build and ads, J29 analytics, J30 sharing a replay.
+// Hub, rate dialog, lite build and ads, analytics, sharing a replay.
 public class HubTests : Fixture
 {
     // Rolls the ball through the portal standing at (x, 0.5, z) from behind and waits for what that starts.

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// J20 rescues, J21 switches and moving parts, J22 guidance, J23 secret areas, J31 look and feel: the "Mechanics" level.
+// Rescues, switches and moving parts, guidance, secret areas, look and feel: the "Mechanics" level.
 public class MechanicsTests : Fixture
 {
     // Starts with the debug features, jumps to the Mechanics level and waits out its 3-2-1 countdown, whose texts it reads.

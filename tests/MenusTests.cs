@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J4 debug level select and panel, J5 settings, J6 other menu, J7 hiscores, J8 guides, J9 profiles, J26 end comic and credits.
+// Debug level select and panel, settings, other menu, hiscores, guides, profiles, end comic and credits.
 public class MenusTests : Fixture
 {
     static T Menu<T>() where T : Component

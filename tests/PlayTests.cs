@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J12 playing a level, J13 pickups, J14 death and respawn, J15 pause menu, J16 finishing a level.
+// Playing a level, pickups, death and respawn, pause menu, finishing a level.
 public class PlayTests : Fixture
 {
     void GoThroughExit()

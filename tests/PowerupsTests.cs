@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J17 powerups (pickups, info popup, ghost, HUD, each powerup, the wheel), J18 the powerup shop in the hub.
+// Powerups (pickups, info popup, ghost, HUD, each powerup, the wheel), the powerup shop in the hub.
 public class PowerupsTests : Fixture
 {
     const PowerupSystem.PowerupType Fireball = PowerupSystem.PowerupType.PUT_Fireball;

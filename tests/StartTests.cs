@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J1 start and saved progress, J2 expiry, J3 main menu, J10 loading screen, J11 intro comic.
+// Start and saved progress, expiry, main menu, loading screen, intro comic.
 public class StartTests : Fixture
 {
     [Fact]

@@ -123,7 +123,7 @@ public class GateStatsDisplay : MonoBehaviour {
 			}
 		}
 		
-		if (Time.timeScale == 0.000001f)
+		if (Time.timeScale == Game.pauseTimeScale)
 		{
 			if (twirl.audio && twirl.audio.isPlaying && twirl.activeInHierarchy)
 			{

@@ -102,7 +102,7 @@ public class GuidanceGraphic : MonoBehaviour {
 		
 		if (shown) {
 			Screen.lockCursor = false;
-			if (GUI.Button(currentRect, texture, GUI.skin.label) && Time.timeScale != 0.000001f) {
+			if (GUI.Button(currentRect, texture, GUI.skin.label) && Time.timeScale != Game.pauseTimeScale) {
 				shown = false;
                 popUpTimer = -1;
 

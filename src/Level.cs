@@ -201,7 +201,7 @@ public class Level : MonoBehaviour
 		GUI.matrix = Game.Singleton.GUIMatrix;
 		
 		GUI.depth = 5;
-		if ( state == State.GameOn && Time.timeScale != 0.000001f ) {
+		if ( state == State.GameOn && Time.timeScale != Game.pauseTimeScale ) {
 			DrawTimeAndCoins();			
 		}
 	}

@@ -59,7 +59,7 @@ public class PauseMenu : MonoBehaviour
             FlurryAnalyticHandler.Singleton.LogEvent("Pauses",new Dictionary<string,string>{{"level",Application.loadedLevelName}});
         }
         this.oldTimeScale = Time.timeScale;
-        Time.timeScale = 0.000001f;
+        Time.timeScale = Game.pauseTimeScale;
         Screen.lockCursor = false;
 
         // Show settings
@@ -285,7 +285,7 @@ public class PauseMenu : MonoBehaviour
                 GUI.enabled = false;
             }
 
-            if (Time.timeScale > 0.000001f)
+            if (Time.timeScale > Game.pauseTimeScale)
             {
                 if (Time.timeScale >= PowerupInfoPopup.PowerupInfoPopupTimeScale)
                 {
@@ -491,7 +491,7 @@ public class PauseMenu : MonoBehaviour
                     {
                         
                     }
-                    else if (Time.timeScale > 0.000001f)
+                    else if (Time.timeScale > Game.pauseTimeScale)
                     {
                         if (Time.timeScale > 0.1f)
                         {

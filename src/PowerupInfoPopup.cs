@@ -98,7 +98,7 @@ public class PowerupInfoPopup : MonoBehaviour
         {
             GUI.depth = 4;
 
-            if (Time.timeScale == 0.000001f)
+            if (Time.timeScale == Game.pauseTimeScale)
             {
                 GUI.enabled = false;
             }

@@ -219,7 +219,7 @@ public class PowerupShop : MonoBehaviour
 			GUI.skin = noScrollbarsGuiskin;
 			GUI.depth = 5;
 			
-			if(Time.timeScale == 0.000001f){
+			if(Time.timeScale == Game.pauseTimeScale){
 				GUI.enabled = false;
 			}else{
 				Screen.lockCursor = false;		

@@ -132,9 +132,9 @@ public class WitchComic : MonoBehaviour
         }
 
         // Catch situations when the app has been put to background, so we can handle audio resuming
-        if(Time.timeScale == 0.000001f)
+        if(Time.timeScale == Game.pauseTimeScale)
         {
-            if(Time.timeScale == 0.000001f && audio && audio.isPlaying)
+            if(Time.timeScale == Game.pauseTimeScale && audio && audio.isPlaying)
             {
                 audioWasPlaying = true;
                 audio.Pause();

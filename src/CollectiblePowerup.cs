@@ -40,12 +40,12 @@ public class CollectiblePowerup : MonoBehaviour {
 	
 	void OnTriggerEnter (Collider otherCollider) {
 		if (otherCollider.tag == "Player") {
-			GameObject obj = Instantiate(collectionEffect,transform.position, collectionEffect.transform.rotation) as GameObject;
+			GameObject effect = Instantiate(collectionEffect,transform.position, collectionEffect.transform.rotation) as GameObject;
 			
 			if (!Game.Singleton.HasPowerupTypeBeenCollectedEverByCurrentPlayer(type)) {
 				// The current player's first pickup of a type opens the info popup, and panLevel 0
 				// makes the effect's sound non-positional.
-				obj.audio.panLevel = 0;
+				effect.audio.panLevel = 0;
 				Game.Singleton.GetComponent<PowerupInfoPopup>().Show(type,ghostPrefab, transform.position);
 			}
 			

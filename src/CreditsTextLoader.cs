@@ -17,7 +17,7 @@ public class CreditsTextLoader : MonoBehaviour
     /// TextMesh component the lines are shown at.
     public TextMesh textMesh;
     /// Index of the current line being shown.
-    private int i;
+    private int lineIndex;
     /// Space for the back button from the right side.
     public float backButtonRightSpace = 10;
     /// Space for the back button from the bottom.
@@ -34,7 +34,7 @@ public class CreditsTextLoader : MonoBehaviour
 #endif
 		string creditsText = creditsFile.text;
 		lines = creditsText.Split(';');
-		textMesh.text = lines[i];
+		textMesh.text = lines[lineIndex];
     }
 	
     /// Back to the main menu if the user presses ESC on desktop builds.
@@ -58,16 +58,16 @@ public class CreditsTextLoader : MonoBehaviour
     show the mascot again. */
     private void SetNextLine()
     {
-        if(i < lines.Length-1)
+        if(lineIndex < lines.Length-1)
         {
-            i++;
+            lineIndex++;
         }
         else
         {
-            i = 0;
+            lineIndex = 0;
 			animation.Play("credits_dj");
         }
-        textMesh.text = lines[i];
+        textMesh.text = lines[lineIndex];
     }
 
     /** This is called at the end of the credits_dj animation. This resumes playing of

@@ -834,10 +834,10 @@ public class Game : MonoBehaviour
                 for (int playerNumber = 0; playerNumber < playerCount; ++playerNumber)
                 {
                     string collectedPowerupTypes = PlayerPrefs.GetString("player" + playerNumber + ".collectedPowerupTypesEver");
-                    byte[] firstToByte = System.Text.Encoding.ASCII.GetBytes(collectedPowerupTypes);
-                    char[] secondToChar = new char[Mathf.CeilToInt(firstToByte.Length / 2f)]; 
-                    Buffer.BlockCopy(firstToByte, 0, secondToChar, 0, firstToByte.Length);
-                    string collectedPowerupTypesAsChars = new string(secondToChar);
+                    byte[] bytes = System.Text.Encoding.ASCII.GetBytes(collectedPowerupTypes);
+                    char[] chars = new char[Mathf.CeilToInt(bytes.Length / 2f)]; 
+                    Buffer.BlockCopy(bytes, 0, chars, 0, bytes.Length);
+                    string collectedPowerupTypesAsChars = new string(chars);
                     PlayerPrefs.SetString("player" + playerNumber + ".collectedPowerupTypesEver", collectedPowerupTypesAsChars);
                 }
             }
@@ -907,13 +907,13 @@ public class Game : MonoBehaviour
 
             //doublecheck powerup
             string collectedPowerupTypes = PlayerPrefs.GetString("player" + i + ".collectedPowerupTypesEver");
-            byte[] firsttobyte = new byte[collectedPowerupTypes.Length*2];
-            char[] secondtochar = collectedPowerupTypes.ToCharArray();
-            Buffer.BlockCopy(secondtochar,0,firsttobyte,0,firsttobyte.Length);
-            BitArray powerupsCav = new BitArray(firsttobyte);
-            if (powerupsCav.Length >= (int)(PowerupSystem.PowerupType.END))
+            byte[] bytes = new byte[collectedPowerupTypes.Length*2];
+            char[] chars = collectedPowerupTypes.ToCharArray();
+            Buffer.BlockCopy(chars,0,bytes,0,bytes.Length);
+            BitArray collectedEver = new BitArray(bytes);
+            if (collectedEver.Length >= (int)(PowerupSystem.PowerupType.END))
             {
-                player.powerupTypesCollectedEver = powerupsCav;
+                player.powerupTypesCollectedEver = collectedEver;
             }
             else
             {

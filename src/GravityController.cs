@@ -106,16 +106,16 @@ public class GravityController : MonoBehaviour
 			} else {
 				float sideTilt = Input.GetAxis("Mouse X") * rotationSpeed * Time.deltaTime;
 				float verticalTilt = -Input.GetAxis("Mouse Y") * rotationSpeed * Time.deltaTime;
-				float minTilt = Mathf.Deg2Rad * maxTilt;
+				float maxTiltRad = Mathf.Deg2Rad * maxTilt;
 				
 				if (sideTilt > 0) {
 					Vector3 dragVector = Vector3.RotateTowards (Physics.gravity, mainCameraTransform.right, sideTilt, 0.0f);
-					if (dragVector.normalized.x < Mathf.Sin (minTilt))
+					if (dragVector.normalized.x < Mathf.Sin (maxTiltRad))
 						Physics.gravity = dragVector.normalized * Physics.gravity.magnitude;
 				}
 				else {
 					Vector3 dragVector = Vector3.RotateTowards (Physics.gravity, -mainCameraTransform.right, -sideTilt, 0.0f);
-					if (dragVector.normalized.x > -Mathf.Sin (minTilt))
+					if (dragVector.normalized.x > -Mathf.Sin (maxTiltRad))
 						Physics.gravity = dragVector.normalized * Physics.gravity.magnitude;
 				}
 				
@@ -125,12 +125,12 @@ public class GravityController : MonoBehaviour
 				
 				if (verticalTilt > 0) {
 					Vector3 dragVector = Vector3.RotateTowards (Physics.gravity, -mouseForward, verticalTilt, 0.0f);
-					if (dragVector.normalized.z > -Mathf.Sin (minTilt))
+					if (dragVector.normalized.z > -Mathf.Sin (maxTiltRad))
 						Physics.gravity = dragVector.normalized * Physics.gravity.magnitude;
 				}
 				else {
 					Vector3 dragVector = Vector3.RotateTowards (Physics.gravity, mouseForward, -verticalTilt, 0.0f);
-					if (dragVector.normalized.z < Mathf.Sin (minTilt))
+					if (dragVector.normalized.z < Mathf.Sin (maxTiltRad))
 						Physics.gravity = dragVector.normalized * Physics.gravity.magnitude;
 				}
 			}

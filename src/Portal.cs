@@ -141,8 +141,8 @@ public class Portal : MonoBehaviour {
 		{	
 			portalEffect.transform.position = entered.root.position;
 			
-			float biggerHalfDimension = Vector3.Dot(entered.root.position - transform.position, transform.forward);
-			float percentage = 1f - (biggerHalfDimension + entered.root.collider.bounds.size.x/2f) / entered.root.collider.bounds.size.x;
+			float projection = Vector3.Dot(entered.root.position - transform.position, transform.forward);
+			float percentage = 1f - (projection + entered.root.collider.bounds.size.x/2f) / entered.root.collider.bounds.size.x;
 			entered.renderer.material.color = new Color(entered.renderer.material.color.r, entered.renderer.material.color.g, entered.renderer.material.color.b, percentage);
 		}
 	}
@@ -151,8 +151,8 @@ public class Portal : MonoBehaviour {
 	{
 		if (other.tag == "Player" && entered)
 		{
-			float biggerHalfDimension = Vector3.Dot(entered.root.position - transform.position, transform.forward);
-			if (biggerHalfDimension > 0f && enterProjection <= 0)
+			float projection = Vector3.Dot(entered.root.position - transform.position, transform.forward);
+			if (projection > 0f && enterProjection <= 0)
 				BallGoneThrough();
 			else
 			{

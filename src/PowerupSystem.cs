@@ -422,7 +422,7 @@ public class PowerupSystem : MonoBehaviour
                             }
                         }
 
-                        bool enabled = GUI.enabled;
+                        bool guiWasEnabled = GUI.enabled;
                         if (powerups[CurrentPowerupIndex].amount <= 0)
                         {
                             GUI.enabled = false;
@@ -433,7 +433,7 @@ public class PowerupSystem : MonoBehaviour
                             powerupDown = true;
                         }
 
-                        GUI.enabled = enabled;
+                        GUI.enabled = guiWasEnabled;
 
                         // Amount
                         Rect rect = GUILayoutUtility.GetLastRect();

@@ -116,8 +116,8 @@ public class Profiles : MonoBehaviour {
 			
 			GUILayout.EndHorizontal();
 			
-			Rect matric = GUILayoutUtility.GetLastRect();
-			profileYPositions.Add(matric.y - GUI.skin.box.padding.top);
+			Rect rowRect = GUILayoutUtility.GetLastRect();
+			profileYPositions.Add(rowRect.y - GUI.skin.box.padding.top);
 		}
 		GUILayout.EndVertical();
 		
@@ -219,14 +219,14 @@ public class Profiles : MonoBehaviour {
 	
 	void CreateNewPlayer()
 	{
-		string test = "Player ";
+		string namePrefix = "Player ";
 		int i = 1;
-		for(;Game.Singleton.AllPlayers().ContainsKey(test + i);)		
+		for(;Game.Singleton.AllPlayers().ContainsKey(namePrefix + i);)		
 		{
 			i++;
 		}
 		
-		Game.Singleton.CreateNewPlayer(test + i);
+		Game.Singleton.CreateNewPlayer(namePrefix + i);
 		
 		if(profileYPositions.Count > 1){
 			scrollPosition.y = (wholeScrollArea.height - scrollScreenArea.height) + profileYPositions[1];

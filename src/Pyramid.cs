@@ -19,7 +19,7 @@ public class Pyramid : MonoBehaviour
 	public GameObject topdownWall;
 	public GameObject leftRightWall;
 	public GameObject[] breakingFloorAreas;
-	private int i = 0;
+	private int attackStep = 0;
 	private GameObject black;
 	public GameObject face;
 	public Texture2D[] faces;
@@ -50,7 +50,7 @@ public class Pyramid : MonoBehaviour
 		if (currentState == State.Idle)
 		{
 			bool allowJump = true;
-			switch (i)
+			switch (attackStep)
 			{
 				case 0:
 					foreach (Collider c in noJumpZones)
@@ -67,7 +67,7 @@ public class Pyramid : MonoBehaviour
 					}
 					else
 					{
-						i = 3;
+						attackStep = 3;
 						break;
 					}
 				break;
@@ -86,7 +86,7 @@ public class Pyramid : MonoBehaviour
 					}
 					else
 					{
-						i = 3;
+						attackStep = 3;
 						break;
 					}
 				break;
@@ -243,11 +243,11 @@ public class Pyramid : MonoBehaviour
 	{
 		if (currentState == State.JumpAttack)
 		{
-			foreach (GameObject obj in breakingFloorAreas)
+			foreach (GameObject floorArea in breakingFloorAreas)
 			{
-				if (obj.collider.bounds.Contains(thisTransform.position) && Game.Singleton.GetBall().alive)
+				if (floorArea.collider.bounds.Contains(thisTransform.position) && Game.Singleton.GetBall().alive)
 				{
-					obj.transform.parent.BroadcastMessage("ChangeMaterial", SendMessageOptions.DontRequireReceiver);
+					floorArea.transform.parent.BroadcastMessage("ChangeMaterial", SendMessageOptions.DontRequireReceiver);
 				}
 			}
 		}
@@ -256,21 +256,21 @@ public class Pyramid : MonoBehaviour
 	void SetIdle()
 	{
 		currentState = State.Idle;
-		if (i == 3)
+		if (attackStep == 3)
 		{
-			i = 0;
+			attackStep = 0;
 		} 
 		else
 		{
-			i++;
+			attackStep++;
 		}
 	}
 	
 	void TriggerCorners()
 	{
-		foreach (GameObject obj in corners)
+		foreach (GameObject corner in corners)
 		{
-			obj.BroadcastMessage("OnTriggerDown", SendMessageOptions.DontRequireReceiver);
+			corner.BroadcastMessage("OnTriggerDown", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 	

@@ -2,16 +2,16 @@ using UnityEngine;
 
 public class Texts : MonoBehaviour {
 	public Transform textObjectPrefab;
-	static Texts signleton;
+	static Texts singleton;
 	
 	void Start()
 	{
-		signleton = GetComponent<Texts>();
+		singleton = GetComponent<Texts>();
 	}
 	
 	public static FloatingText ShowTextAt(string text, Vector3 position, float showingTime)
 	{
-		Transform newTextObject = (Transform) Instantiate(signleton.textObjectPrefab, position, signleton.textObjectPrefab.rotation);
+		Transform newTextObject = (Transform) Instantiate(singleton.textObjectPrefab, position, singleton.textObjectPrefab.rotation);
 		newTextObject.GetComponentInChildren<TextMesh>().text = text;
 		Animation animation = newTextObject.GetComponent<Animation>();
 		foreach (AnimationState animationState in animation)

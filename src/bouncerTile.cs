@@ -8,11 +8,11 @@ public class BouncerTile : MonoBehaviour {
 	public float forceTime = 0.1f;
 	private float forceTimer = -1;
 	
-	void OnCollisionEnter(Collision collis)
+	void OnCollisionEnter(Collision collision)
 	{
-		if (collis.rigidbody && (!animation || !animation.isPlaying))
+		if (collision.rigidbody && (!animation || !animation.isPlaying))
 		{
-			collidedRigidbody = collis.rigidbody;
+			collidedRigidbody = collision.rigidbody;
 			forceTimer = 0;
 			if (animation)
 			{

@@ -5,7 +5,7 @@ public class JailerMace : MonoBehaviour {
 		Wall wall = null;
 		if ( col.transform.tag == "WallCollider" ) {
 			if ( col.transform.parent.tag == "Wall" ) {
-				wall = col.transform.parent.GetComponent<Wall>() as Wall;
+				wall = col.transform.parent.GetComponent<Wall>();
 			} 
 		} else if ( col.transform.tag == "Wall" ) {
 			wall = col.transform.GetComponent<Wall>();

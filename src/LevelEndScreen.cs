@@ -311,13 +311,13 @@ public class LevelEndScreen : MonoBehaviour {
 			
 			GUI.Label(levelNameRect, Application.loadedLevelName, levelNameStyle);
 			
-			float bonusDelay = ((int)(rescued / 10)+(rescued % 10))*0.3f;
+			float bonusDelay = ((rescued / 10)+(rescued % 10))*0.3f;
 			
 			tickSound = rescuedTickSound;
 			
 			BeginTimedScaled(rescuedTextRect.center, 0.5f, 0.4f, 0f);
 			GUI.DrawTexture(resquedIconRect, resquedIcon);
-			GUI.Label(rescuedTextRect, Mathf.Ceil(10f * TimedValue((int)(rescued / 10), 2.2f, ((int)(rescued / 10))*0.3f)
+			GUI.Label(rescuedTextRect, Mathf.Ceil(10f * TimedValue(rescued / 10, 2.2f, (rescued / 10)*0.3f)
 				+ TimedValue((rescued%10), 2.2f, (rescued%10)*0.3f)) +"/"+ levelResquable, rescuedTextStyle);
 			EndTimedScaled();
 			

@@ -202,8 +202,8 @@ public class PowerupShop : MonoBehaviour
 		GUILayout.Space(listBorderLRSpace);
 		
 		tmpRect = GUILayoutUtility.GetRect(
-				(float)spacerTexture.width,
-				(float)spacerTexture.height,
+				spacerTexture.width,
+				spacerTexture.height,
 				GUILayout.MinWidth(0f), GUILayout.ExpandWidth(true), GUILayout.ExpandHeight(false));
 		GUI.DrawTexture(tmpRect, spacerTexture);
 		GUILayout.Space(listBorderLRSpace);
@@ -303,8 +303,8 @@ public class PowerupShop : MonoBehaviour
 					
 					
 					tmpRect = GUILayoutUtility.GetRect(
-					(float)ghostImage.width,
-					(float)ghostImage.height,
+					ghostImage.width,
+					ghostImage.height,
 					GUILayout.MinWidth(0f), GUILayout.MinHeight(0), GUILayout.ExpandHeight(true), GUILayout.ExpandWidth(true));
 					GUI.DrawTexture(tmpRect, ghostImage, ScaleMode.ScaleToFit);
 					
@@ -458,7 +458,7 @@ public class PowerupShop : MonoBehaviour
 				Screen.lockCursor = false;
 				powerupSystem.inShop = true;
 				
-				if((bool)audio && (bool)welcomeSound){
+				if(audio && welcomeSound){
 					audio.PlayOneShot(welcomeSound, (AudioListener.pause == true) ? 0.0f : AudioListener.volume);
 				}
 				

@@ -68,7 +68,7 @@ public class SettingsMenu : MonoBehaviour {
 			// 320 dpi is 6 by 3.375 inches, a diagonal of about 6.88, which is above 6, so the
 			// tablet sensitivity of 3 is used.
 			if (Screen.dpi > 0f) {
-				Vector2 screenSizeInInches = new Vector2((float)Screen.width / (float)Screen.dpi, (float)Screen.height / (float)Screen.dpi);
+				Vector2 screenSizeInInches = new Vector2((float)Screen.width / Screen.dpi, (float)Screen.height / Screen.dpi);
 				float screenSizeDiagonalInInches = screenSizeInInches.magnitude;
 				if (screenSizeDiagonalInInches > devicesAreTabletsAfterInches) {
 					Game.Singleton.controllerSensitivity = defaultTabletSensitivity;

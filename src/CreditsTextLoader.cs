@@ -32,8 +32,7 @@ public class CreditsTextLoader : MonoBehaviour
             FlurryAdLauncher.Singleton.DeleteAd("mainmenuad");
         }
 #endif
-		string creditsText = creditsFile.text;
-		lines = creditsText.Split(';');
+		lines = creditsFile.text.Split(';');
 		textMesh.text = lines[lineIndex];
     }
 	

@@ -774,8 +774,7 @@ public class Game : MonoBehaviour
             byte[] bytes = BitArrayToByteArray(player.powerupTypesCollectedEver);
             char[] chars = new char[Mathf.CeilToInt(bytes.Length/2f)];
             Buffer.BlockCopy(bytes, 0, chars, 0, bytes.Length);
-            String toString = new string(chars);
-            PlayerPrefs.SetString("player" + playerNumber + ".collectedPowerupTypesEver",toString);
+            PlayerPrefs.SetString("player" + playerNumber + ".collectedPowerupTypesEver",new string(chars));
             PlayerPrefs.SetString("player" + playerNumber + ".previouslevename", player.previousLevelName);
             PlayerPrefs.SetInt("player" + playerNumber + ".cameraMode",(int)player.cameraMode);
             PlayerPrefs.SetFloat("player" + playerNumber + ".calibrationAngle",player.calibrationAngle);
@@ -939,8 +938,7 @@ public class Game : MonoBehaviour
             {
                 //a player deleted in Profiles keeps his times on the board, as before the restart
                 string holder = PlayerPrefs.GetString("hiscore" + i + ".besttime" + j + ".player");
-                HiScore timeholder = new HiScore(PlayerPrefs.GetFloat("hiscore" + i + ".besttime" + j + ".time"), players.ContainsKey(holder) ? players[holder] : new Player(holder));
-                scores.Add(timeholder); 
+                scores.Add(new HiScore(PlayerPrefs.GetFloat("hiscore" + i + ".besttime" + j + ".time"), players.ContainsKey(holder) ? players[holder] : new Player(holder)));
             }
             hiScores.Add(levelname, scores);
         }

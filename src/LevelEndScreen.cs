@@ -489,11 +489,10 @@ public class LevelEndScreen : MonoBehaviour {
 	public static string TimeToString(float time) {
 		TimeSpan t = TimeSpan.FromSeconds(time);
 		
-		string result = string.Format("{0:D2}:{1:D2},{2:D2}", 
+		return string.Format("{0:D2}:{1:D2},{2:D2}", 
 	                t.Minutes, 
 	                t.Seconds, 
 	                Mathf.RoundToInt(t.Milliseconds/10));
-		return result;
 	}
 	
 	#region Retry confirm dialog

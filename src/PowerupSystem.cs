@@ -436,8 +436,7 @@ public class PowerupSystem : MonoBehaviour
                         GUI.enabled = guiWasEnabled;
 
                         // Amount
-                        Rect rect = GUILayoutUtility.GetLastRect();
-                        Rect layoutRect = rect;
+                        Rect layoutRect = GUILayoutUtility.GetLastRect();
 
                         if (puCountGuiContent == null)
                         {

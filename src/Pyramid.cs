@@ -284,8 +284,7 @@ public class Pyramid : MonoBehaviour
 			leftRightSpikeMovers = Reshuffle(leftRightSpikeMovers);
 			for (int j = 0; j < leftRightSpikeMovers.Length; j++)
 			{
-				GameObject obj = leftRightSpikeMovers[j];
-				obj.BroadcastMessage("DelayedTriggerDown", j, SendMessageOptions.DontRequireReceiver);
+				leftRightSpikeMovers[j].BroadcastMessage("DelayedTriggerDown", j, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 		else if (n == 2)
@@ -298,8 +297,7 @@ public class Pyramid : MonoBehaviour
 			topDownSpikeMovers = Reshuffle(topDownSpikeMovers);
 			for (int j = 0; j < topDownSpikeMovers.Length; j++)
 			{
-				GameObject obj = topDownSpikeMovers[j];
-				obj.BroadcastMessage("DelayedTriggerDown", j, SendMessageOptions.DontRequireReceiver);
+				topDownSpikeMovers[j].BroadcastMessage("DelayedTriggerDown", j, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}

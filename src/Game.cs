@@ -841,8 +841,8 @@ public class Game : MonoBehaviour
                 }
             }
         }
-        notFirstTime = ((PlayerPrefs.GetInt("notFirstTime") == 0) ? false : true);
-        dontInvokeRateDialog = ((PlayerPrefs.GetInt("dontInvokeRateDialog") == 0) ? false : true);
+        notFirstTime = PlayerPrefs.GetInt("notFirstTime") != 0;
+        dontInvokeRateDialog = PlayerPrefs.GetInt("dontInvokeRateDialog") != 0;
         int playercount = PlayerPrefs.GetInt("playercount");
         for (int i = 0; i < playercount; ++i)
         {
@@ -890,8 +890,8 @@ public class Game : MonoBehaviour
             {
                 player.otherStuff.Add((OtherStuff.Type)(PlayerPrefs.GetInt("player" + i + ".otherstuff" + index + ".key")), (PlayerPrefs.GetInt("player" + i + ".otherstuff" + index + ".value")));
             }
-            player.isEgg = ((PlayerPrefs.GetInt("player" + i + ".isegg") == 0) ? false : true);
-            player.wasEgg = ((PlayerPrefs.GetInt("player" + i + ".wasegg") == 0) ? false : true);
+            player.isEgg = PlayerPrefs.GetInt("player" + i + ".isegg") != 0;
+            player.wasEgg = PlayerPrefs.GetInt("player" + i + ".wasegg") != 0;
             player.levelSelectionLevel = PlayerPrefs.GetString("player" + i + ".levelselectionlevel");
             player.tiltOffset = PlayerPrefs.GetFloat("player" + i + ".tiltOffset");
             player.selectedPowerup = PlayerPrefs.GetInt("player" + i + ".selectedpowerup");
@@ -924,7 +924,7 @@ public class Game : MonoBehaviour
             player.previousLevelName = PlayerPrefs.GetString("player" + i + ".previouslevename");
             player.cameraMode = (MainCamera.Mode)(PlayerPrefs.GetInt("player" + i + ".cameraMode"));
             player.previousCameraMode = (MainCamera.Mode)(PlayerPrefs.GetInt("player" + i + ".previousCameraMode"));
-            player.hasFinishedGame = ((PlayerPrefs.GetInt("player" + i + ".hasFinishedGame") == 0) ? false : true);
+            player.hasFinishedGame = PlayerPrefs.GetInt("player" + i + ".hasFinishedGame") != 0;
             players.Add(player.Name, player);
             player.containingDictionary = players;
         }

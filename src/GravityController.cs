@@ -41,7 +41,7 @@ public class GravityController : MonoBehaviour
 	void Start() {
 		lowpassAcceleration = new Vector3(Input.acceleration.x, Input.acceleration.z, Input.acceleration.y);
 		joystickScript = GameObject.Find("Single Joystick").GetComponent<Joystick>();
-		Game.Singleton.FixedCameraRotation = (Game.Singleton.CurrentPlayer.cameraMode != MainCamera.Mode.VirtualJoystickControl) ? true: false;
+		Game.Singleton.FixedCameraRotation = Game.Singleton.CurrentPlayer.cameraMode != MainCamera.Mode.VirtualJoystickControl;
 		
 		joystickScript.SetJoystickControl(Game.Singleton.CurrentPlayer.cameraMode == MainCamera.Mode.VirtualJoystickControl);
 		GameObject.Find("Single Joystick").GetComponent<GUITexture>().enabled = (Game.Singleton.CurrentPlayer.cameraMode == MainCamera.Mode.VirtualJoystickControl);

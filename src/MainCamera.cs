@@ -353,13 +353,13 @@ public class MainCamera : MonoBehaviour
 					
 					camRelPos = cameraPos - ballPos;
 
-					if (UnityEngine.Input.touchCount >= 2)
+					if (Input.touchCount >= 2)
 					{
-						if ((UnityEngine.Input.GetTouch(1).deltaTime > 0 || UnityEngine.Input.GetTouch(0).deltaTime > 0) && (UnityEngine.Input.GetTouch(1).phase == UnityEngine.TouchPhase.Moved || UnityEngine.Input.GetTouch(0).phase == UnityEngine.TouchPhase.Moved))
+						if ((Input.GetTouch(1).deltaTime > 0 || Input.GetTouch(0).deltaTime > 0) && (Input.GetTouch(1).phase == TouchPhase.Moved || Input.GetTouch(0).phase == TouchPhase.Moved))
 						{
 							//Получаем направления пальцев и их предыдущих положений и получаем нормали.
-							firstToSecond = UnityEngine.Input.GetTouch(1).position - UnityEngine.Input.GetTouch(0).position;
-							firstToSecondPrev = UnityEngine.Input.GetTouch(1).position - UnityEngine.Input.GetTouch(1).deltaPosition - (UnityEngine.Input.GetTouch(0).position - UnityEngine.Input.GetTouch(0).deltaPosition);
+							firstToSecond = Input.GetTouch(1).position - Input.GetTouch(0).position;
+							firstToSecondPrev = Input.GetTouch(1).position - Input.GetTouch(1).deltaPosition - (Input.GetTouch(0).position - Input.GetTouch(0).deltaPosition);
 							//Для того, чтобы работал Vector3.Cross:
 							firstToSecond3 = new Vector3(firstToSecond.x, firstToSecond.y, .0f);
 							firstToSecondPrev3 = new Vector3(firstToSecondPrev.x, firstToSecondPrev.y, .0f);

@@ -83,7 +83,7 @@ public class OtherMenu : MonoBehaviour {
 		GUILayout.Space(spaceBetweenButtons);
 		
 		bool guiWasEnabled = GUI.enabled;
-		GUI.enabled = GUI.enabled && !(Game.Singleton.CurrentPlayer.cameraMode == MainCamera.Mode.VirtualJoystickControl);
+		GUI.enabled = GUI.enabled && Game.Singleton.CurrentPlayer.cameraMode != MainCamera.Mode.VirtualJoystickControl;
 		if (GUILayout.Button(string.Empty, calibrationButton)) {
 			if (Game.Singleton.flurryEnabled) {
 				FlurryAnalyticHandler.Singleton.LogEvent("Calibration started", null, false);

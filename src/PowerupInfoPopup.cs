@@ -119,7 +119,7 @@ public class PowerupInfoPopup : MonoBehaviour
             GUILayout.FlexibleSpace();
             GUILayout.EndVertical();
             GUILayout.FlexibleSpace();
-            GUILayout.EndVertical();
+            GUILayout.EndHorizontal();
 
             GUILayout.EndArea();
 

@@ -187,11 +187,11 @@ public class PowerupSystem : MonoBehaviour
 
             if (Input.GetAxis("Mouse ScrollWheel") > 0.0f) // forward
             {
-                selectionWheel.Rotate(angleAdd * 57.29578f * 0.51f, 0, 0);
+                selectionWheel.Rotate(angleAdd * Mathf.Rad2Deg * 0.51f, 0, 0);
             }
             else if (Input.GetAxis("Mouse ScrollWheel") < 0.0f) // back
             {
-                selectionWheel.Rotate(-angleAdd * 57.29578f * 0.51f, 0, 0);
+                selectionWheel.Rotate(-angleAdd * Mathf.Rad2Deg * 0.51f, 0, 0);
             }
 
             if (Input.GetMouseButton(0) && 

@@ -134,7 +134,7 @@ public class WitchComic : MonoBehaviour
         // Catch situations when the app has been put to background, so we can handle audio resuming
         if(Time.timeScale == Game.pauseTimeScale)
         {
-            if(Time.timeScale == Game.pauseTimeScale && audio && audio.isPlaying)
+            if(audio && audio.isPlaying)
             {
                 audioWasPlaying = true;
                 audio.Pause();
